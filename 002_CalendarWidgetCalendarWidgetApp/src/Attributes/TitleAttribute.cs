@@ -1,0 +1,9 @@
+using System;
+
+namespace CalendarWidget.CalendarWidgetApp.Attributes
+{
+    class TitleAttribute : Attribute
+    {
+        public int TitleResourceId { get; set; }
+    }
+}
