@@ -33,13 +33,13 @@ namespace CalendarWidget.Logging
         /// </summary>
         public async Task AddActivityUserAction([CallerMemberName] string action = "")
         {
-            await AddUsageLog(ApplicationUsageActionType.Activity, action);
+            await AddUsageLog(ApplicationUsageActionType.ActivityUserAction, action);
         }
 
-        public async Task AddProductAction(string action, string product, string value)
+        public async Task AddProductAction(string action, string product, string value = null)
         {
             // The product goes into the Property slot.
-            await AddUsageLog(ApplicationUsageActionType.ProductAction, action, value, product);
+            await AddUsageLog(ApplicationUsageActionType.Products, action, value, product);
         }
 
         public async Task AddWidgetAction(string action, string value)
@@ -65,7 +65,7 @@ namespace CalendarWidget.Logging
         public async Task AddUsageOfObsoleteObject(string action, string name)
         {
             // The obsolete object's name is stored as Value, with no Property.
-            await AddUsageLog(ApplicationUsageActionType.Obsolete, action, name);
+            await AddUsageLog(ApplicationUsageActionType.ObsoleteObject, action, name);
         }
 
         /// <summary>

@@ -1,0 +1,6 @@
+using CalendarWidget.Repository.Entities;
+
+namespace CalendarWidget.Repository;
+
+public interface IApplicationUsageRepository : IBaseRepository<ApplicationUsage>
+{ }

@@ -1,0 +1,6 @@
+using CalendarWidget.Repository.Entities;
+
+namespace CalendarWidget.Repository;
+
+public interface ILogsRepository : IBaseRepository<Log>
+{ }

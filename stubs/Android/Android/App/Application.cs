@@ -1,0 +1,18 @@
+// Stand-in for Android.App.Application and Android.App.Service (Mono.Android).
+namespace Android.App
+{
+    public partial class Application : Content.ContextWrapper
+    {
+        private static Application? _context;
+
+        /// <summary>The application context of the running app.</summary>
+        public static Content.Context Context => _context ??= new Application();
+    }
+
+    public abstract partial class Service : Content.ContextWrapper
+    {
+        public virtual void OnCreate() { }
+
+        public virtual void OnDestroy() { }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the log-collection server: accepts the app's JSON posts on localhost, checks the
+// api-key header and prints each body it received.
+// Usage: dotnet run --project stubs/LogServer [-- PREFIX [API_KEY]]   (default http://localhost:5080/, <API_KEY>)
+using System;
+using System.IO;
+using System.Net;
+using System.Text.Json;
+
+var prefix = args.Length > 0 ? args[0] : "http://localhost:5080/";
+var apiKey = args.Length > 1 ? args[1] : "<API_KEY>";
+var listener = new HttpListener();
+listener.Prefixes.Add(prefix);
+listener.Start();
+Console.WriteLine($"LogServer listening on {prefix}");
+
+while (true)
+{
+    var context = listener.GetContext();
+    var request = context.Request;
+    var body = new StreamReader(request.InputStream).ReadToEnd();
+    var status = 200;
+    if (request.HttpMethod != "POST") status = 405;
+    else if (request.Headers["api-key"] != apiKey) status = 401;
+    else
+    {
+        try { JsonDocument.Parse(body); }
+        catch (JsonException) { status = 400; }
+    }
+
+    Console.WriteLine($"{request.HttpMethod} {request.Url!.AbsolutePath} -> {status}");
+    if (status == 200) Console.WriteLine(body);
+    context.Response.StatusCode = status;
+    context.Response.Close();
+}
