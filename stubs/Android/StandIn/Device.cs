@@ -1,4 +1,5 @@
-// Stand-in host: facts of the device the app is installed on (package version, network).
+// Stand-in host: facts of the device the app is installed on (package version, network, install time,
+// launcher pinning, location services) and the job runner.
 namespace Android.StandIn
 {
     public static partial class Host
@@ -9,5 +10,36 @@ namespace Android.StandIn
 
         /// <summary>Whether the device has internet access (device command "network on|off").</summary>
         public static bool NetworkOn { get; set; } = true;
+
+        /// <summary>When the app was first installed (Unix ms), kept in the data folder; the first read installs it now.</summary>
+        public static long FirstInstallTime
+        {
+            get
+            {
+                var path = System.IO.Path.Combine(DataDirectory, "first_install_time");
+                if (!System.IO.File.Exists(path)) System.IO.File.WriteAllText(path, System.DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString(System.Globalization.CultureInfo.InvariantCulture));
+                return long.Parse(System.IO.File.ReadAllText(path), System.Globalization.CultureInfo.InvariantCulture);
+            }
+            set => System.IO.File.WriteAllText(System.IO.Path.Combine(DataDirectory, "first_install_time"), value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Whether the launcher supports pinning widgets from the app.</summary>
+        public static bool PinSupported { get; set; } = true;
+
+        /// <summary>Whether location services (the network provider) are on.</summary>
+        public static bool LocationEnabled { get; set; } = true;
+
+        public static System.Collections.Generic.IList<App.Job.JobInfo> Jobs => JobScheduler.AllPendingJobs;
+
+        /// <summary>Runs a scheduled job as the system does and waits (pumping the main thread) until it finishes.</summary>
+        public static bool RunJob(int jobId, System.TimeSpan? timeout = null)
+        {
+            var limit = timeout ?? System.TimeSpan.FromSeconds(30);
+            System.Threading.Tasks.Task<bool>? run = null;
+            Post(() => run = JobScheduler.RunJobAsync(jobId, limit));
+            Pump(() => run?.IsCompleted == true, System.TimeSpan.Zero, limit + System.TimeSpan.FromSeconds(1));
+            RunUntilIdle();
+            return run?.IsCompleted == true && run.Result;
+        }
     }
 }

@@ -10,6 +10,8 @@ namespace Android.StandIn
         internal static Java.Lang.Object? GetSystemService(string name) => name switch
         {
             Content.Context.JobSchedulerService => JobScheduler,
+            Content.Context.AlarmService => AlarmManager,
+            Content.Context.LocationService => LocationManager,
             Content.Context.LayoutInflaterService => Views.LayoutInflater.From(App.Application.Context),
             _ => null,
         };

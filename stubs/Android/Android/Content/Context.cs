@@ -16,6 +16,20 @@ namespace Android.Content
         public virtual ContentResolver? ContentResolver => ContentResolver.Instance;
 
         public virtual Java.Lang.Object? GetSystemService(string name) => StandIn.Host.GetSystemService(name);
+
+        public virtual Res.Resources? Resources => Res.Resources.System;
+
+        public virtual PM.PackageManager? PackageManager => PM.PackageManager.Instance;
+
+        /// <summary>No themes on the stand-in host.</summary>
+        public virtual Res.Resources.Theme? Theme => null;
+
+        public virtual void StartActivity(Intent intent) => StandIn.Host.StartActivity(this, intent, -1);
+
+        public virtual void SendBroadcast(Intent? intent) => StandIn.Host.SendBroadcast(intent!);
+
+        public virtual PM.Permission CheckSelfPermission(string permission) =>
+            StandIn.Host.IsGranted(permission) ? PM.Permission.Granted : PM.Permission.Denied;
     }
 
     public partial class ContextWrapper : Context

@@ -7,6 +7,9 @@ namespace Android.Provider
 {
     public sealed partial class Settings
     {
+        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
+        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+
         public sealed partial class Secure
         {
             public const string AndroidId = "android_id";

@@ -1,0 +1,86 @@
+// Stand-in for Android.Locations.LocationManager and Location (Mono.Android): fixes come from the
+// device (StandIn.Host.DeliverLocation) and go to the PendingIntents registered for updates.
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+
+namespace Android.Locations
+{
+    public partial class Location : Java.Lang.Object, OS.IParcelable
+    {
+        public Location(string? provider) => Provider = provider;
+
+        public string? Provider { get; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+
+        /// <summary>Unix time of the fix in ms.</summary>
+        public long Time { get; set; }
+    }
+
+    public partial class LocationManager : Java.Lang.Object
+    {
+        public const string GpsProvider = "gps";
+        public const string KeyLocationChanged = "location";
+        public const string NetworkProvider = "network";
+        public const string PassiveProvider = "passive";
+
+        internal readonly List<PendingIntent> Listeners = new();
+        internal Location? LastKnown;
+
+        public bool IsLocationEnabled => StandIn.Host.LocationEnabled;
+
+        public bool IsProviderEnabled(string provider) => StandIn.Host.LocationEnabled;
+
+        /// <summary>Null without a location permission or before the first fix.</summary>
+        public Location? GetLastKnownLocation(string provider) => StandIn.Host.HasLocationPermission ? LastKnown : null;
+
+        public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, PendingIntent intent)
+        {
+            lock (Listeners) { if (!Listeners.Contains(intent)) Listeners.Add(intent); }
+        }
+
+        public void RemoveUpdates(PendingIntent intent)
+        {
+            lock (Listeners) Listeners.Remove(intent);
+        }
+    }
+}
+
+namespace Android.StandIn
+{
+    public static partial class Host
+    {
+        private static readonly Locations.LocationManager LocationManager = new();
+
+        internal static bool HasLocationPermission =>
+            IsGranted("android.permission.ACCESS_COARSE_LOCATION") || IsGranted("android.permission.ACCESS_FINE_LOCATION");
+
+        /// <summary>
+        /// A network location fix: with location on and a location permission granted, every
+        /// PendingIntent registered for updates is sent with the Location as extra "location"
+        /// (dropped by immutable PendingIntents, as on Android).
+        /// </summary>
+        public static void DeliverLocation(double latitude, double longitude)
+        {
+            if (!LocationEnabled || !HasLocationPermission) return;
+            var location = new Locations.Location(Locations.LocationManager.NetworkProvider)
+            {
+                Latitude = latitude,
+                Longitude = longitude,
+                Time = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
+            };
+            LocationManager.LastKnown = location;
+            App.PendingIntent[] listeners;
+            lock (LocationManager.Listeners) listeners = LocationManager.Listeners.ToArray();
+            foreach (var listener in listeners)
+            {
+                var fillIn = new Content.Intent();
+                fillIn.PutExtra(Locations.LocationManager.KeyLocationChanged, location);
+                Post(() => listener.Send(fillIn));
+            }
+            RunUntilIdle();
+        }
+    }
+}

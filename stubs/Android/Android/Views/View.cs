@@ -1,0 +1,98 @@
+// Stand-in for Android.Views.View, ViewGroup, ViewStates and IViewParent (Mono.Android): a plain view tree
+// without drawing; clicks honour Enabled and visibility.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+namespace Android.Views
+{
+    public enum ViewStates
+    {
+        Visible = 0,
+        Invisible = 4,
+        Gone = 8,
+    }
+
+    public partial interface IViewParent
+    {
+    }
+
+    public partial class View : Java.Lang.Object
+    {
+        public const int NoId = -1;
+
+        public View(Context? context) => Context = context;
+
+        public Context? Context { get; }
+
+        public IViewParent? Parent { get; internal set; }
+
+        public virtual int Id { get; set; } = NoId;
+
+        public virtual ViewStates Visibility { get; set; }
+
+        public virtual bool Enabled { get; set; } = true;
+
+        public Drawable? Background { get; set; }
+
+        /// <summary>True when this view and all its ancestors are visible.</summary>
+        public bool IsShown => Visibility == ViewStates.Visible && (Parent is not View parent || parent.IsShown);
+
+        public event EventHandler? Click;
+
+        /// <summary>Raises Click; a disabled or hidden view ignores the tap, as a touch would.</summary>
+        public virtual bool PerformClick()
+        {
+            if (!Enabled || !IsShown) return false;
+            Click?.Invoke(this, EventArgs.Empty);
+            return Click != null;
+        }
+
+        public virtual void SetBackgroundColor(Color color)
+        {
+            if (Background is ColorDrawable drawable) drawable.Color = color;
+            else Background = new ColorDrawable(color);
+        }
+
+        public View? FindViewById(int id) => FindViewTraversal(id);
+
+        public T? FindViewById<T>(int id) where T : View => (T?)FindViewById(id);
+
+        internal virtual View? FindViewTraversal(int id) => Id == id ? this : null;
+    }
+
+    public abstract partial class ViewGroup : View, IViewParent
+    {
+        private readonly List<View> _children = new();
+
+        protected ViewGroup(Context? context) : base(context) { }
+
+        public int ChildCount => _children.Count;
+
+        public View? GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
+
+        public virtual void AddView(View? child)
+        {
+            if (child == null) return;
+            if (child.Parent != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent.");
+            child.Parent = this;
+            _children.Add(child);
+        }
+
+        public virtual void RemoveAllViews()
+        {
+            foreach (var child in _children) child.Parent = null;
+            _children.Clear();
+        }
+
+        internal override View? FindViewTraversal(int id)
+        {
+            if (Id == id) return this;
+            foreach (var child in _children)
+                if (child.FindViewTraversal(id) is { } found) return found;
+            return null;
+        }
+    }
+}
