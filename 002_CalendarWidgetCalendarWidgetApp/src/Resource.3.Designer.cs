@@ -7,7 +7,6 @@ namespace CalendarWidget.CalendarWidgetApp {
 	///  This is an internal class that the resource compiler generates. Please
 	///  do not use it in your code.
 	/// </summary>
-	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {
 		
 		public partial class Color {

@@ -218,7 +218,7 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
             {
                 MidnightAlarmKey,
                 NextEventToggleAlarmKey,
-                AppWidgetManager.ActionAppwidgetUpdateOptions,
+                AppWidgetManager.ActionAppwidgetOptionsChanged,
                 AppWidgetManager.ActionAppwidgetUpdate,
                 Intent.ActionProviderChanged,
                 Intent.ActionDateChanged,

@@ -16,7 +16,7 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
     [IntentFilter(new[]
     {
         AppWidgetManager.ActionAppwidgetUpdate,
-        AppWidgetManager.ActionAppwidgetUpdateOptions,
+        AppWidgetManager.ActionAppwidgetOptionsChanged,
         Intent.ActionDateChanged,
         Intent.ActionTimeChanged,
         Intent.ActionPackageChanged,

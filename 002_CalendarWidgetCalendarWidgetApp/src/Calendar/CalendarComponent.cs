@@ -20,7 +20,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Color = Android.Graphics.Color;
-using Resource = CalendarWidgetApp.Resource;
 
 namespace CalendarWidget.CalendarWidgetApp.Calendar;
 
@@ -254,8 +253,8 @@ public class CalendarComponent<T> where T : BroadcastReceiver
             Midnight1HourAlarmKey,
             Midnight2HoursAlarmKey,
             UpdateAlarmKey,
-            Intent.ActionAppwidgetOptionsChanged,
-            Intent.ActionAppwidgetUpdate,
+            AppWidgetManager.ActionAppwidgetOptionsChanged,
+            AppWidgetManager.ActionAppwidgetUpdate,
             Intent.ActionDateChanged,
             Intent.ActionTimeChanged,
             Intent.ActionPackageChanged,

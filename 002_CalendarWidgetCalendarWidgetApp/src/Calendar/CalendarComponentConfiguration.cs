@@ -1,9 +1,9 @@
 using Android.Content;
-using CalendarWidget.CalendarWidgetApp.ApplicationManager;
+using System;
 using CalendarWidget.CalendarWidgetApp.ApplicationPermissions;
 using CalendarWidget.CalendarWidgetApp.Calendar.Enums;
 using CalendarWidget.CalendarWidgetApp.Configurations;
-using CalendarWidget.CalendarWidgetApp.CustomErrorHandling.Exceptions;
+using System.Collections.Generic;
 using CalendarWidget.CalendarWidgetApp.Purchases;
 using CalendarWidget.CalendarWidgetApp.Widget;
 using CalendarWidget.Logging.Abstractions;
@@ -34,7 +34,7 @@ public class CalendarComponentConfiguration : BaseConfiguration<CalendarComponen
             List<Permission> permissions = [];
 
             // Every event indicator except None needs read access to the calendar. The default,
-            // Dotted, therefore needs it too.
+            // Dots, therefore needs it too.
             if (EventsIndicator != EventsIndicatorTypes.None)
             {
                 permissions.Add(Permission.CalendarRead);
@@ -202,7 +202,7 @@ public class CalendarComponentConfiguration : BaseConfiguration<CalendarComponen
         // Stored as an int. Any stored int is cast back without a range check, so an unknown value
         // comes back as an undefined enum member.
         get => (CurrentDayIndicatorTypes)WidgetDataManager.GetIntValue(_appWidgetId, GetKey(nameof(CurrentDayIndicator)),
-            (int)CurrentDayIndicatorTypes.Solid);
+            (int)CurrentDayIndicatorTypes.Rectangle);
         set
         {
             this.LogIfPropertyChanged(CurrentDayIndicator, value);
@@ -401,7 +401,7 @@ public class CalendarComponentConfiguration : BaseConfiguration<CalendarComponen
     public EventsIndicatorTypes EventsIndicator
     {
         get => (EventsIndicatorTypes)WidgetDataManager.GetIntValue(_appWidgetId, GetKey(nameof(EventsIndicator)),
-            (int)EventsIndicatorTypes.Dotted);
+            (int)EventsIndicatorTypes.Dots);
         set
         {
             this.LogIfPropertyChanged(EventsIndicator, value);

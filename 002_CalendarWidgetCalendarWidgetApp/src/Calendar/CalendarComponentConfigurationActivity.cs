@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CalendarWidget.CalendarWidgetApp.ActionLogging;
 using CalendarWidget.CalendarWidgetApp.Activities;
 using CalendarWidget.CalendarWidgetApp.ApplicationPermissions;
 using CalendarWidget.CalendarWidgetApp.Dialogs;
@@ -35,7 +34,7 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
         /// Request code for the permission activity, derived from a fixed string so it stays the
         /// same within a run.
         /// </summary>
-        private readonly int _asyncEventHandshake = "_asyncEventHandshake".GetHashCode(StringComparison.Ordinal);
+        private readonly int _asyncEventHandshake = "_asyncEventHandshake".GetHashCode(StringComparison.Ordinal) & 0xFFFF;
         private (DayOfWeek, string)[] _daysOfWeek;
         private SingleChoiceDialog<int> _firstDayOfWeekDialog;
         private bool[] _selectedWeekendDaysIndexes;
@@ -307,7 +306,7 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
             if (e.IsChecked)
             {
                 //=== check for GPS is ON ===
-                if (!LocationService.IsGeolocationEnabled(this))
+                if (!Location.LocationService.IsGeolocationEnabled(this))
                 {
                     ShowLocationServiceIsRequiredDialog();
                     // The location-service, note and permission dialogs all set this one
@@ -315,7 +314,7 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
                     // exactly one dismissal. ConfigureAwait(true) keeps the continuation on the UI
                     // thread, which the checkbox and dialog calls need.
                     await _asyncEvent.WaitAsync().ConfigureAwait(true);
-                    LocationService.OpenSettings(this);
+                    Location.LocationService.OpenSettings(this);
                     // Unticking raises CheckedChange again with IsChecked false, which unregisters
                     // location updates and saves ShowSun as false.
                     ShowSunCheckBox.Checked = false;
@@ -345,12 +344,12 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
                 }
 
                 //=== everything is ok, register location updates ===
-                LocationService.GetLocation(Logger);
-                LocationService.RegisterLocationUpdates(_appWidgetConfiguration!.WidgetType.GetClass(), this, _appWidgetId, Logger);
+                Location.LocationService.GetLocation(Logger);
+                Location.LocationService.RegisterLocationUpdates(_appWidgetConfiguration!.WidgetType.GetClass(), this, _appWidgetId, Logger);
             }
             else
             {
-                LocationService.UnRegisterLocationUpdates(_appWidgetConfiguration!.WidgetType.GetClass(), this, _appWidgetId, Logger);
+                Location.LocationService.UnRegisterLocationUpdates(_appWidgetConfiguration!.WidgetType.GetClass(), this, _appWidgetId, Logger);
             }
 
             // Reached only when the location steps above succeeded, or when the box was unticked.
@@ -396,13 +395,25 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
             if (isPermissionGranted)
                 return;
 
-            // Started with _asyncEventHandshake as the request code; the wait below resumes only
-            // when something sets _asyncEvent after the access activity returns.
+            // Started with _asyncEventHandshake as the request code; the wait below resumes when
+            // OnActivityResult sets _asyncEvent after the access activity returns.
             using var intent = RequestAccessActivity.CreateIntent(this, permission, _appWidgetId);
             StartActivityForResult(intent, _asyncEventHandshake);
             await _asyncEvent.WaitAsync().ConfigureAwait(true);
             Logger.LogInfo($"Configuration: Access rights request finished");
             UpdateWidget();
+        }
+
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent? data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+
+            Logger.LogInfo($"Configuration: Request is {requestCode}, Activity result is {resultCode}");
+
+            if (requestCode == _asyncEventHandshake)
+            {
+                _asyncEvent.Set();
+            }
         }
 
         private void AsyncEventHandler(object? sender, DialogClickEventArgs e)

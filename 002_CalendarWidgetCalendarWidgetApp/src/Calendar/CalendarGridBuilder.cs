@@ -8,7 +8,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using CalendarWidget.CalendarWidgetApp.Calendar.Enums;
-using CalendarWidget.CalendarWidgetApp.Calendar.Models;
 using CalendarWidget.CalendarWidgetApp.Intents;
 using CalendarWidget.CalendarWidgetApp.Models;
 using CalendarWidget.CalendarWidgetApp.RemoteView;

@@ -6,7 +6,6 @@ using Android.Database;
 using Android.Provider;
 using CalendarWidget.CalendarWidgetApp.ApplicationPermissions;
 using CalendarWidget.Logging.Abstractions;
-using CalendarWidget.Logging.Extensions;
 using ContentUris = Android.Content.ContentUris;
 
 namespace CalendarWidget.CalendarWidgetApp.Calendar;
@@ -31,7 +30,7 @@ internal static class CalendarService
     /// Lists every calendar on the device; returns an empty list when calendar read access is
     /// missing, no resolver exists or no calendar is found.
     /// </summary>
-    public static IReadOnlyCollection<CalendarItemModel> ReadCalendars(Context context)
+    public static IReadOnlyCollection<CalendarItemModel> ReadCalendars(this Context context)
     {
         var list = new List<CalendarItemModel>();
 

@@ -4,7 +4,6 @@ using Android.App;
 using Android.Appwidget;
 using Android.Content;
 using Android.Widget;
-using CalendarWidgetApp;
 using CalendarWidget.CalendarWidgetApp.Agenda;
 using CalendarWidget.CalendarWidgetApp.Location;
 using CalendarWidget.CalendarWidgetApp.Widget;
@@ -19,8 +18,8 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar;
     Name = "com.belmevo.calendarwidgetapp.CalendarWithAgendaWidget")]
 [IntentFilter(new[]
 {
-    Intent.ActionAppwidgetUpdate,
-    Intent.ActionAppwidgetOptionsChanged,
+    AppWidgetManager.ActionAppwidgetUpdate,
+    AppWidgetManager.ActionAppwidgetOptionsChanged,
     Intent.ActionDateChanged,
     Intent.ActionTimeChanged,
     Intent.ActionPackageChanged,

@@ -1,12 +1,12 @@
 using Android.Content;
 using Android.Widget;
 using CalendarWidget.CalendarWidgetApp.ApplicationPermissions;
-using CalendarWidget.CalendarWidgetApp.CustomErrorHandling.Exceptions;
+using System;
 using CalendarWidget.CalendarWidgetApp.Localization;
 using CalendarWidget.Logging.Abstractions;
 using CoordinateSharp;
 using Microsoft.Extensions.DependencyInjection;
-using CalendarWidget.CalendarManager;
+using System.Collections.Generic;
 using CalendarWidget.CalendarWidgetApp.Widget;
 
 namespace CalendarWidget.CalendarWidgetApp.Calendar;
@@ -172,9 +172,9 @@ public class SunGridBuilder
         if (coordinate.CelestialInfo.SunCondition is CelestialStatus.NoSet or CelestialStatus.NoRise or CelestialStatus.UpAllDay)
         {
             //X position is sun azimuth, values 0 to 360
-            double xRelative = coordinate.CelestialInfo.SunAzimuth / 360;
+            double azimuthRelative = coordinate.CelestialInfo.SunAzimuth / 360;
 
-            return (xRelative, yRelative);
+            return (azimuthRelative, yRelative);
         }
 
         //X position is sun azimuth, values 0 to 360

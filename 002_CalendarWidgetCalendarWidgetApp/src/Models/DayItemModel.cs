@@ -50,6 +50,8 @@ namespace CalendarWidget.CalendarWidgetApp.Models
 
         public bool IsToday => IsDate && Date.Date == DateTimeOffset.Now.Date;
 
+        public bool IsCurrentMonth => Date.Year == _viewDate.Year && Date.Month == _viewDate.Month;
+
         public bool IsHeader { get; }
 
         public bool IsWeekNumber { get; }

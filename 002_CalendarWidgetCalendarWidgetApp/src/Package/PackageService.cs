@@ -6,7 +6,7 @@ namespace CalendarWidget.CalendarWidgetApp.Package;
 
 static class PackageService
 {
-	public static PackageInfo GetPackageInfo(Context context)
+	public static PackageInfo GetPackageInfo(this Context context)
 	{
 		PackageInfo packageInfo;
 #pragma warning disable CA1416 // Validate platform compatibility

@@ -1,5 +1,4 @@
 using CalendarWidget.ApplicationManager;
-using DependencyInjections.Subscribers;
 using System.Collections.Generic;
 
 namespace CalendarWidget.CalendarWidgetApp.Purchases

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using CalendarWidget.CalendarWidgetApp.Activities;
 using CalendarWidget.CalendarWidgetApp.Calendar.Enums;
-using CalendarWidget.CalendarWidgetApp.Logging;
 using CalendarWidget.CalendarWidgetApp.Widget;
 
 namespace CalendarWidget.CalendarWidgetApp.Themes

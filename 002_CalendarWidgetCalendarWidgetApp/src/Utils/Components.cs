@@ -9,7 +9,7 @@ public static class Components
     /// <summary>
     /// Builds a ComponentName from the Java class name of the managed type.
     /// </summary>
-    public static ComponentName GetComponentName(Context context, Type type)
+    public static ComponentName GetComponentName(this Context context, Type type)
     {
         Class? providerClass = Class.FromType(type);
         var name = providerClass?.Name;

@@ -131,9 +131,9 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
         {
             base.OnReceive(context, intent);
 
-            // Blocks for 500 ms on update-options broadcasts. The token makes the wait throw if
+            // Blocks for 500 ms on options-changed broadcasts. The token makes the wait throw if
             // the timeout fires first.
-            if (intent.Action == AppWidgetManager.ActionAppwidgetUpdateOptions)
+            if (intent.Action == AppWidgetManager.ActionAppwidgetOptionsChanged)
             {
                 // There is a bug where the first time the widget is configured, the widget lists are still not retrieved.
                 Task.Run(async () => await Task.Delay(500, _cts.Token), _cts.Token).Wait(_cts.Token);

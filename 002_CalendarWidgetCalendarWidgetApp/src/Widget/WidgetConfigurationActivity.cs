@@ -37,7 +37,7 @@ internal class WidgetConfigurationActivity : BaseAppCompatActivity<WidgetConfigu
     private AsyncAutoResetEvent? _asyncEvent;
     // Request code for the permission activity; OnActivityResult releases the waiting
     // RequestPermissions only when the returned code equals this value.
-    private readonly int _asyncEventHandshake = "_asyncEventHandshake".GetHashCode(StringComparison.Ordinal);
+    private readonly int _asyncEventHandshake = "_asyncEventHandshake".GetHashCode(StringComparison.Ordinal) & 0xFFFF;
     private int _appWidgetId;
     private WidgetConfiguration? _appWidgetConfiguration;
     private AppWidgetManager? AppWidgetManagerInstance => AppWidgetManager.GetInstance(this);

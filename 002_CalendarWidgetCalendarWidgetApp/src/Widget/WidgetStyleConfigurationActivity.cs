@@ -21,7 +21,7 @@ using System.Threading.Tasks;
 namespace CalendarWidget.CalendarWidgetApp.Widget
 {
     [Android.App.Activity(
-        Name = NamespaceExtensions.ActivityNamespace + "." + nameof(WidgetStyleConfigurationActivity),
+        Name = CalendarWidget.ApplicationManager.ApplicationConstants.PackageName + "." + nameof(WidgetStyleConfigurationActivity),
         Exported = true)]
     class WidgetStyleConfigurationActivity : BaseAppCompatActivity<WidgetStyleConfigurationActivity>
     {

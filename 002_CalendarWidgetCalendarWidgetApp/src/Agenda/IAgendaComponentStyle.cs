@@ -1,0 +1,7 @@
+namespace CalendarWidget.CalendarWidgetApp.Agenda
+{
+    public interface IAgendaComponentStyle
+    {
+        bool InheritTextColorFromCalendar { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalendarWidget.CalendarWidgetApp.Purchases
+{
+    public interface IPurchaseProFeaturesEnabledChangedSubscriber
+    {
+        void OnChanged();
+    }
+}
