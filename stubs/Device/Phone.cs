@@ -45,16 +45,17 @@ network on|off | jobs | run-job N | started | pick PATH | installed DAYS-AGO | q
                 case "help": return Help;
                 case "start": Host.StartMainActivity(); return Screen();
                 case "screen": return Screen();
-                case "tap": return Act(() => View(a[0]).PerformClick());
-                case "check": return Act(() => View<CompoundButton>(a[0]).PerformClick());
-                case "type": return Act(() => View<TextView>(a[0]).Text = string.Join(" ", a.Skip(1)));
-                case "seek": return Act(() => View<ProgressBar>(a[0]).Progress = int.Parse(a[1]));
-                case "item": return Act(() => Android.StandIn.Screen.TapItem(View<AbsListView>(a[0]), int.Parse(a[1])));
+                case "tap": var view = View(a[0]); return Act(() => view.PerformClick());
+                case "check": var box = View<CompoundButton>(a[0]); return Act(() => box.PerformClick());
+                case "type": var field = View<TextView>(a[0]); return Act(() => field.Text = string.Join(" ", a.Skip(1)));
+                case "seek": var bar = View<ProgressBar>(a[0]); return Act(() => bar.Progress = int.Parse(a[1]));
+                case "item": var list = View<AbsListView>(a[0]); return Act(() => Android.StandIn.Screen.TapItem(list, int.Parse(a[1])));
                 case "dialog": return TopDialog() is { } d ? Android.StandIn.Screen.Dump(d) : "no dialog\n";
-                case "choose": return Act(() => Android.StandIn.Screen.Choose(Alert(), int.Parse(a[0])));
+                case "choose": var alert = Alert(); return Act(() => Android.StandIn.Screen.Choose(alert, int.Parse(a[0])));
                 case "button":
                     var which = a[0] switch { "positive" => IDialogInterface.ButtonPositive, "negative" => IDialogInterface.ButtonNegative, "neutral" => IDialogInterface.ButtonNeutral, _ => throw new ArgumentException("positive, negative or neutral") };
-                    return Act(() => Android.StandIn.Screen.Press(Alert(), which));
+                    var shown = Alert();
+                    return Act(() => Android.StandIn.Screen.Press(shown, which));
                 case "back": Host.Back(); return Screen();
                 case "toasts": return Toasts();
                 case "clipboard": return (Xamarin.Essentials.Clipboard.GetTextAsync().Result ?? "") + "\n";
