@@ -45,14 +45,15 @@ namespace Android.StandIn
             Widgets.FirstOrDefault(w => w.Id == appWidgetId)?.Views?.Apply(Application.Context, null);
 
         /// <summary>
-        /// Taps a view of the drawn widget (its click PendingIntent is sent), or with a row, that row of
-        /// the list view viewId (the row's fill-in intent merged into the list's template). Returns
-        /// whether there was something to tap.
+        /// Taps a view of the drawn widget (its click PendingIntent is sent); with a row, that row of
+        /// the list view viewId (the row's fill-in intent merged into the list's template), or the
+        /// row-th view with that id (e.g. a day cell of the grid). Returns whether there was something to tap.
         /// </summary>
         public static bool ClickWidgetView(int appWidgetId, int viewId, int? row = null)
         {
-            var view = DrawWidget(appWidgetId)?.FindViewById(viewId);
-            if (row != null) view = view is ViewGroup list && row < list.ChildCount ? list.GetChildAt(row.Value) : null;
+            var matches = Descendants(DrawWidget(appWidgetId)).Where(v => v.Id == viewId).ToList();
+            var view = matches.FirstOrDefault();
+            if (row != null) view = view is AbsListView list ? (row < list.ChildCount ? list.GetChildAt(row.Value) : null) : matches.ElementAtOrDefault(row.Value);
             if (view == null) return false;
             Post(() =>
             {
@@ -62,6 +63,9 @@ namespace Android.StandIn
             RunUntilIdle();
             return true;
         }
+
+        private static IEnumerable<View> Descendants(View? view) =>
+            view == null ? [] : new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : []);
 
         internal static int AllocateWidgetId()
         {
