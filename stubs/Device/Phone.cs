@@ -79,8 +79,7 @@ network on|off | jobs | run-job N | started | pick PATH | installed DAYS-AGO | q
                 case "network": Host.NetworkOn = a[0] == "on"; return "";
                 case "jobs": return string.Concat(Host.Jobs.Select(j => $"job {j.Id} {j.Service.ClassName} every {TimeSpan.FromMilliseconds(j.IntervalMillis)}\n"));
                 case "run-job": return (Host.RunJob(int.Parse(a[0])) ? "job finished\n" : "job did not finish\n") + Toasts();
-                case "started": return string.Concat(Host.StartedOutside.Select(i => $"{i.Action} {i.DataString}\n"))
-                                       + string.Concat(Xamarin.Essentials.Share.Requests.Select(r => $"share {r.Title} {r.File.FullPath}\n"));
+                case "started": return string.Concat(Host.StartedOutside.Select(i => $"{i.Action} {i.DataString}\n"));
                 case "pick": Xamarin.Essentials.FilePicker.NextPick = a[0]; return "";
                 case "installed": Host.FirstInstallTime = DateTimeOffset.Now.AddDays(-double.Parse(a[0], CultureInfo.InvariantCulture)).ToUnixTimeMilliseconds(); return "";
                 default: return $"unknown command {command}; type 'help'\n";

@@ -1,17 +1,17 @@
-// Stand-in for Xamarin.Essentials.Share, ShareFileRequest and ShareFile: a share is recorded as handed to the share sheet.
-using System.Collections.Generic;
+// Stand-in for Xamarin.Essentials.Share, ShareFileRequest and ShareFile: the file is handed to the share sheet,
+// an activity outside the app that the device records.
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
     public static class Share
     {
-        /// <summary>Stand-in control: the shares the app handed to the system share sheet (the device prints them).</summary>
-        public static List<ShareFileRequest> Requests { get; } = new();
-
         public static Task RequestAsync(ShareFileRequest request)
         {
-            Requests.Add(request);
+            var intent = new Android.Content.Intent("android.intent.action.SEND");
+            intent.SetData(Android.Net.Uri.Parse("file://" + request.File.FullPath));
+            intent.PutExtra("android.intent.extra.TITLE", request.Title);
+            Android.StandIn.Host.StartedOutside.Add(intent);
             return Task.CompletedTask;
         }
     }

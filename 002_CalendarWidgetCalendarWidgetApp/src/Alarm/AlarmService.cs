@@ -28,9 +28,9 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
             var serviceIntent = new Intent(context, senderType);
             serviceIntent.SetAction(action);
             serviceIntent.PutExtra(IntentExtraKeys.AppWidgetId, appWidgetId);
-            // Request code 0 is used for every call. Extras are not part of PendingIntent
-            // matching, so one sender type and action map to a single PendingIntent.
-            var pendingIntent = PendingIntent.GetBroadcast(context, 0, serviceIntent, PendingIntentFlags.Immutable);
+            // The widget id is the request code, so each widget gets its own alarm. Extras are not
+            // part of PendingIntent matching, so a shared code would keep only one widget's alarm.
+            var pendingIntent = PendingIntent.GetBroadcast(context, appWidgetId, serviceIntent, PendingIntentFlags.Immutable);
             logger.LogInfo($"Setting Alarm to {time:O} for action {action} for widget {appWidgetId}");
             alarmManager.Set(AlarmType.RtcWakeup, time.ToUnixTimeMilliseconds(), pendingIntent);
         }
@@ -48,7 +48,7 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
             var serviceIntent = new Intent(context, senderType);
             serviceIntent.SetAction(action);
             serviceIntent.PutExtra(IntentExtraKeys.AppWidgetId, appWidgetId);
-            var pendingIntent = PendingIntent.GetBroadcast(context, 0, serviceIntent, PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetBroadcast(context, appWidgetId, serviceIntent, PendingIntentFlags.Immutable);
             logger.LogInfo($"Setting Repeating Alarm starting at {startAt:O} repeating every {interval} for action {action} for widget {appWidgetId}");
             // The interval is cast to int milliseconds, so it must stay below int.MaxValue ms,
             // about 24.8 days.
@@ -60,9 +60,9 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
             if (context.GetSystemService("alarm") is not AlarmManager alarmManager) return;
             var intent = new Intent(context, senderType);
             intent.SetAction(action);
-            // No widget id extra is needed here because the alarm is matched by sender type and
-            // action alone.
-            var pendingIntent = PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.Immutable);
+            // No widget id extra is needed here because the alarm is matched by sender type,
+            // action and the widget id as request code.
+            var pendingIntent = PendingIntent.GetBroadcast(context, appWidgetId, intent, PendingIntentFlags.Immutable);
             logger.LogInfo($"Cancelling Alarm for action {action} for widget {appWidgetId}");
             alarmManager.Cancel(pendingIntent);
         }

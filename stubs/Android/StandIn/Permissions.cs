@@ -39,7 +39,7 @@ namespace Android.StandIn
         public static bool AnswerPermission(string permission, bool allow)
         {
             var prompt = Prompts.FirstOrDefault(p => p.Permissions.Any(x => x.EndsWith(permission, System.StringComparison.OrdinalIgnoreCase)));
-            foreach (var name in prompt?.Permissions ?? [permission]) SetGrant(name, allow);
+            foreach (var name in prompt?.Permissions ?? [permission.Contains('.') ? permission : "android.permission." + permission]) SetGrant(name, allow);
             if (prompt != null)
             {
                 Prompts.Remove(prompt);
