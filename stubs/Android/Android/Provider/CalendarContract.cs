@@ -40,7 +40,6 @@ namespace Android.Provider
         public sealed partial class Instances : Java.Lang.Object
         {
             public const string Begin = "begin";
-            public const string End = "end";
             public const string EventId = "event_id";
 
             /// <summary>Append /begin/end (ms) to query the instances overlapping that range.</summary>
@@ -52,7 +51,7 @@ namespace Android.Provider
                 public const string CalendarId = "calendar_id";
                 public const string Description = "description";
                 public const string DisplayColor = "displayColor";
-                // End and EventId: the app's projections use these names; Java declares END and EVENT_ID on Instances itself (above).
+                // End and EventId: the names the app projects; Java declares END and EVENT_ID on Instances itself.
                 public const string End = "end";
                 public const string EventId = "event_id";
                 public const string EventEndTimezone = "eventEndTimezone";
