@@ -39,7 +39,7 @@ namespace CalendarWidget.CalendarWidgetApp
         /// <summary>
         /// Request code that pairs StartActivityForResult with OnActivityResult. It is a hash of a
         /// constant name, computed once per instance, so both sides of the same activity see the
-        /// same value; only its lower 16 bits are kept, as request codes must be.
+        /// same value.
         /// </summary>
         private readonly int _requestPermissionsEventHandshake = nameof(_requestPermissionsEventHandshake).GetHashCode(StringComparison.OrdinalIgnoreCase) & 0xFFFF;
 

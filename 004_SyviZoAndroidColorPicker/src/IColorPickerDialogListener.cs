@@ -41,11 +41,6 @@ internal partial class IColorPickerDialogListenerInvoker : global::Java.Lang.Obj
 
 	IntPtr class_ref;
 
-	public static IColorPickerDialogListener? GetObject (IntPtr handle, JniHandleOwnership transfer)
-	{
-		return global::Java.Lang.Object.GetObject<IColorPickerDialogListener> (handle, transfer);
-	}
-
 	static IntPtr Validate (IntPtr handle)
 	{
 		if (!JNIEnv.IsInstanceOf (handle, java_class_ref))

@@ -19,7 +19,5 @@ namespace CalendarWidget.Logging.Abstractions
         Task AddWidgetSystemAction(string action);
 
         Task AddConfigurationAction(string action, string property, string value);
-
-        Task AddUsageOfObsoleteObject(string action, string name);
     }
 }

@@ -63,7 +63,8 @@ network on|off | jobs | run-job N | started | pick PATH | installed DAYS-AGO | q
                 case "widget": return Host.DrawWidget(int.Parse(a[0])) is { } w2 ? Android.StandIn.Screen.Dump(w2) : "no such widget\n";
                 case "widget-tap":
                     Host.ClickWidgetView(int.Parse(a[0]), Id(a[1]), a.Length > 2 ? int.Parse(a[2]) : null);
-                    return Toasts() + Screen();
+                    // On the home screen the widget shows what the tap did; else the activity it opened.
+                    return Toasts() + (Host.TopActivity == null ? Execute("widget", a) : Screen());
                 case "delete-widget": Host.DeleteWidget(int.Parse(a[0])); return Toasts();
                 case "pin": Host.PinSupported = a[0] == "yes"; return "";
                 case "calendar-app": Host.HasCalendarApp = a[0] == "yes"; return "";

@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Text.Json;
 
 var prefix = args.Length > 0 ? args[0] : "http://localhost:5080/";
 var apiKey = args.Length > 1 ? args[1] : "<API_KEY>";
@@ -18,14 +17,7 @@ while (true)
     var context = listener.GetContext();
     var request = context.Request;
     var body = new StreamReader(request.InputStream).ReadToEnd();
-    var status = 200;
-    if (request.HttpMethod != "POST") status = 405;
-    else if (request.Headers["api-key"] != apiKey) status = 401;
-    else
-    {
-        try { JsonDocument.Parse(body); }
-        catch (JsonException) { status = 400; }
-    }
+    var status = request.Headers["api-key"] == apiKey ? 200 : 401;
 
     Console.WriteLine($"{request.HttpMethod} {request.Url!.AbsolutePath} -> {status}");
     if (status == 200) Console.WriteLine(body);

@@ -61,7 +61,7 @@ namespace Plugin.InAppBilling
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
             Task.FromResult<IEnumerable<InAppBillingProduct>>(
-                productIds.Select(id => new InAppBillingProduct { ProductId = id, Name = id, LocalizedPrice = "$1.99" }).ToList());
+                productIds.Select(id => new InAppBillingProduct { ProductId = id, LocalizedPrice = "$1.99" }).ToList());
 
         public Task<bool> ConsumePurchaseAsync(string productId, string transactionIdentifier)
         {

@@ -5,22 +5,18 @@ namespace Plugin.InAppBilling
 {
     public enum ItemType { InAppPurchase, InAppPurchaseConsumable, Subscription }
 
-    public enum PurchaseState { Purchased, Canceled, Purchasing, Failed, Restored, Deferred, PaymentPending, Unknown }
+    public enum PurchaseState { Purchased = 0, Deferred = 5, PaymentPending = 6 }
 
-    public enum ConsumptionState { NoYetConsumed, Consumed }
+    public enum ConsumptionState { NoYetConsumed }
 
     public enum PurchaseError
     {
-        BillingUnavailable, DeveloperError, ItemUnavailable, GeneralError, UserCancelled, AppStoreUnavailable,
-        PaymentNotAllowed, PaymentInvalid, InvalidProduct, ProductRequestFailed, RestoreFailed, ServiceUnavailable,
-        AlreadyOwned, NotOwned, FeatureNotSupported, ServiceDisconnected, ServiceTimeout,
+        BillingUnavailable = 0, UserCancelled = 4, AppStoreUnavailable = 5, PaymentNotAllowed = 6, PaymentInvalid = 7,
     }
 
     public class InAppBillingPurchase
     {
-        public string Id { get; set; }
         public string TransactionIdentifier { get; set; }
-        public string PurchaseToken { get; set; }
         public string ProductId { get; set; }
         public int Quantity { get; set; } = 1;
         public PurchaseState State { get; set; }
@@ -28,21 +24,18 @@ namespace Plugin.InAppBilling
         public bool? IsAcknowledged { get; set; }
 
         public override string ToString() =>
-            $"ProductId:{ProductId} | IsAcknowledged:{IsAcknowledged} | State:{State} | Id:{Id} | TransactionIdentifier:{TransactionIdentifier}";
+            $"ProductId:{ProductId} | IsAcknowledged:{IsAcknowledged} | State:{State} | TransactionIdentifier:{TransactionIdentifier}";
     }
 
     public class InAppBillingProduct
     {
         public string ProductId { get; set; }
-        public string Name { get; set; }
         public string LocalizedPrice { get; set; }
     }
 
     public class InAppBillingPurchaseException : Exception
     {
-        public InAppBillingPurchaseException(PurchaseError error) : this(error, "Unable to process purchase.") { }
-
-        public InAppBillingPurchaseException(PurchaseError error, string message) : base(message) => PurchaseError = error;
+        public InAppBillingPurchaseException(PurchaseError error) : base("Unable to process purchase.") => PurchaseError = error;
 
         public PurchaseError PurchaseError { get; }
     }

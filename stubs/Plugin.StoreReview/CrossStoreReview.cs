@@ -19,7 +19,7 @@ namespace Plugin.StoreReview
 
     public class StoreReviewImplementation : IStoreReview
     {
-        /// <summary>Stand-in control: how many review requests the app made (the device prints it).</summary>
+        /// <summary>Stand-in control: how many review requests the app made (tests read it).</summary>
         public static int RequestCount { get; private set; }
 
         public Task RequestReview(bool testMode)

@@ -7,8 +7,6 @@ namespace Xamarin.Essentials
     {
         private static string _text;
 
-        public static bool HasText => !string.IsNullOrEmpty(_text);
-
         public static Task SetTextAsync(string text)
         {
             _text = text;

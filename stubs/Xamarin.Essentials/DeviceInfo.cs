@@ -19,8 +19,6 @@ namespace Xamarin.Essentials
 
     public enum DeviceType
     {
-        Unknown = 0,
-        Physical = 1,
         Virtual = 2,
     }
 

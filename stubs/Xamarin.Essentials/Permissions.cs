@@ -7,7 +7,7 @@ using Android.Content.PM;
 
 namespace Xamarin.Essentials
 {
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Denied = 1, Granted = 3 }
 
     public static class Permissions
     {

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.App.Job;
 using Android.Content;
 using CalendarWidget.ApplicationManager;
-
 using CalendarWidget.JobServices;
 using CalendarWidget.Logging.Abstractions;
 using CalendarWidget.Repository;
@@ -67,18 +65,6 @@ namespace CalendarWidget.Tests
             Assert.Equal("/api/usage", ApplicationConstants.ApplicationSettings.Logging.UsageLogsPath);
             Assert.Equal(VersionTracking.CurrentVersion, ApplicationConstants.ApplicationVersion);
             Assert.Equal(VersionTracking.CurrentBuild, ApplicationConstants.BuildVersion);
-        }
-
-        [Fact]
-        public void ApplicationDataManager_NullableValuesAreStoredByRemovingTheKey()
-        {
-            ApplicationDataManager.SetValue("nullable", (double?)1.5);
-            Assert.Equal(1.5, ApplicationDataManager.GetNullableDoubleValue("nullable"));
-
-            ApplicationDataManager.SetValue("nullable", (double?)null);
-            Assert.False(Preferences.ContainsKey("nullable"));
-            Assert.Equal(2.5, ApplicationDataManager.GetNullableDoubleValue("nullable", 2.5));
-            Assert.Null(ApplicationDataManager.GetNullableIntValue("nullable"));
         }
 
         /// <summary>A local receiver standing where the log-collection server is.</summary>

@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using Android.StandIn;
+using CalendarWidget.CalendarWidgetApp.Purchases;
+using Plugin.InAppBilling;
+using Xunit;
 
 namespace CalendarWidget.Tests
 {
@@ -36,7 +39,49 @@ namespace CalendarWidget.Tests
             return Host.Widgets.Select(w => w.Id).Except(before).Single();
         }
 
+        /// <summary>Adds a device calendar; returns its id.</summary>
+        internal static long AddCalendar(string name) => long.Parse(Run($"calendar add \"{name}\"").Split(' ')[1]);
+
         /// <summary>The drawn widget as the device prints it.</summary>
         internal static string Widget(int id) => Run($"widget {id}");
+
+        internal static InAppBillingPurchase Purchase(ItemType type, string productId, PurchaseState state = PurchaseState.Purchased, bool acknowledged = true)
+        {
+            var purchase = new InAppBillingPurchase { ProductId = productId, TransactionIdentifier = "test-" + productId, State = state, IsAcknowledged = acknowledged };
+            lock (InAppBillingImplementation.TestPurchases) InAppBillingImplementation.TestPurchases.Add((type, purchase));
+            return purchase;
+        }
+
+        /// <summary>The store holds the purchase (the app learns of it when its purchases section is shown) while the action runs.</summary>
+        internal static void WithPurchase(ItemType type, string productId, Action action)
+        {
+            Purchase(type, productId);
+            try
+            {
+                Refresh();
+                action();
+            }
+            finally
+            {
+                Restore();
+            }
+        }
+
+        /// <summary>Opens the main screen; its purchases section reads the store's purchases on its first timer tick.</summary>
+        internal static string Refresh()
+        {
+            Home();
+            Run("start");
+            Host.RunUntilIdle(TimeSpan.FromSeconds(1));
+            return Run("screen");
+        }
+
+        internal static void Restore()
+        {
+            lock (InAppBillingImplementation.TestPurchases) InAppBillingImplementation.TestPurchases.RemoveAll(p => p.Purchase.TransactionIdentifier.StartsWith("test-"));
+            Refresh();
+            Home();
+            Assert.False(PurchasedProducts.ProFeaturesEnabled);
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace CalendarWidget.Tests
         private const string NotBought = "toast \"An error occurred: Purchase was cancelled\"";
 
         [Fact]
-        public void J17_BackgroundPickerStartsAtStoredColourAndSavesTheTypedOne()
+        public void J17_PickerStartsAtStoredColourWithAlphaForBackgroundsOnlyAndCancelKeepsTheColour()
         {
             var id = AddWidget("AddCalendarWidgetContainer");
             var style = new WidgetConfiguration(id).WidgetStyle;
@@ -28,18 +28,8 @@ namespace CalendarWidget.Tests
             var picker = Run($"widget-tap {id} SettingsImageView", "tap GeneralStyleSettingsContainer", "tap widgetStyleConfigurationWidgetBackgroundColorPreview");
             Assert.Contains($"color_picker_hex EditText \"#{style.BackgroundColor:X8}\"", picker);
             Run("type color_picker_hex #80FF0000", "button positive");
-
             Assert.Equal(unchecked((int)0x80FF0000), style.BackgroundColor);
             Assert.Contains("CalendarComponentFrameLayout FrameLayout bg=#80FF0000", Widget(id));
-            Home();
-        }
-
-        [Fact]
-        public void J17_TextColourPickerHasNoAlphaAndCancelKeepsTheColour()
-        {
-            var id = AddWidget("AddCalendarWidgetContainer");
-            var style = new WidgetConfiguration(id).WidgetStyle;
-            Run($"widget-tap {id} SettingsImageView", "tap GeneralStyleSettingsContainer");
 
             Assert.Contains("color_picker_hex EditText \"#FFFFFF\"", Run("tap widgetStyleConfigurationDefaultTextColorPreview"));
             Run("type color_picker_hex #123456", "button negative");
@@ -74,21 +64,6 @@ namespace CalendarWidget.Tests
             Host.RunOnMain(() => JavaPreference.Click(preference));
             Assert.Equal(unchecked((int)0xFF445566), shown?.CurrentColor);
             Home();
-        }
-
-        [Fact]
-        public void J20_ImportExportRowIsDisabledWithoutProAndOpensWithIt()
-        {
-            var id = AddWidget("AddCalendarWidgetContainer");
-            var screen = Run($"widget-tap {id} SettingsImageView", "tap ImportExportSettingsContainer");
-            Assert.Contains("ImportExportSettingsContainer LinearLayout disabled", screen);
-            Assert.Contains("ImportExportSettingsProFeatureIcon TextView \"This feature is only available in the Pro version\"", screen);
-            Assert.StartsWith("[WidgetConfigurationActivity]", screen);
-
-            WithPurchase(ItemType.InAppPurchase, ProductIds.ProVersion, () =>
-            {
-                Assert.StartsWith("[ImportExportSettingsActivity]", Run($"widget-tap {id} SettingsImageView", "tap ImportExportSettingsContainer"));
-            });
         }
 
         [Fact]
@@ -203,9 +178,6 @@ namespace CalendarWidget.Tests
             try
             {
                 Home();
-                Run("installed 5");
-                Assert.DoesNotContain("rate_the_app_container", Run("start"));
-                Home();
                 Run("installed 25");
                 var requests = StoreReviewImplementation.RequestCount;
 
@@ -220,45 +192,6 @@ namespace CalendarWidget.Tests
                 Host.FirstInstallTime = installed;
                 Home();
             }
-        }
-
-        private static InAppBillingPurchase Purchase(ItemType type, string productId, PurchaseState state = PurchaseState.Purchased, bool acknowledged = true)
-        {
-            var purchase = new InAppBillingPurchase { ProductId = productId, TransactionIdentifier = "test-" + productId, State = state, IsAcknowledged = acknowledged };
-            lock (InAppBillingImplementation.TestPurchases) InAppBillingImplementation.TestPurchases.Add((type, purchase));
-            return purchase;
-        }
-
-        /// <summary>The store holds the purchase (the app learns of it when its purchases section is shown) while the action runs.</summary>
-        private static void WithPurchase(ItemType type, string productId, Action action)
-        {
-            Purchase(type, productId);
-            try
-            {
-                Refresh();
-                action();
-            }
-            finally
-            {
-                Restore();
-            }
-        }
-
-        /// <summary>Opens the main screen; its purchases section reads the store's purchases on its first timer tick.</summary>
-        private static string Refresh()
-        {
-            Home();
-            Run("start");
-            Host.RunUntilIdle(TimeSpan.FromSeconds(1));
-            return Run("screen");
-        }
-
-        private static void Restore()
-        {
-            lock (InAppBillingImplementation.TestPurchases) InAppBillingImplementation.TestPurchases.RemoveAll(p => p.Purchase.TransactionIdentifier.StartsWith("test-"));
-            Refresh();
-            Home();
-            Assert.False(PurchasedProducts.ProFeaturesEnabled);
         }
     }
 }

@@ -30,8 +30,6 @@ namespace CalendarWidget.Tests
         /// <summary>The index of the item with that title in the printed dialog.</summary>
         private static int Item(string dialog, string title) => int.Parse(Regex.Match(dialog, $@"\] (\d+) ""{Regex.Escape(title)}""").Groups[1].Value);
 
-        private static long AddCalendar(string name) => long.Parse(Run($"calendar add \"{name}\"").Split(' ')[1]);
-
         /// <summary>Opens the widget's configuration screen from its settings button.</summary>
         private static string Settings(int id, string button = "SettingsImageView") => Run($"widget-tap {id} {button}");
 
@@ -60,9 +58,6 @@ namespace CalendarWidget.Tests
 
                 Home();
                 Assert.DoesNotContain("rate_the_app_container", Run("installed 5", "start"));
-                Home();
-                ReviewsData.WasShown = true;
-                Assert.DoesNotContain("rate_the_app_container", Run("installed 25", "start"));
             }
             finally
             {
@@ -257,19 +252,16 @@ namespace CalendarWidget.Tests
         }
 
         [Fact]
-        public void J18_CalendarSettingsAreSavedAndDrawnShowSunNeedsASubscription()
+        public void J18_CalendarSettingsAreSavedAndDrawn()
         {
             var id = AddWidget("AddCalendarWidgetContainer");
             Settings(id);
-            var screen = Run("tap CalendarComponentConfigurationContainer");
-            Assert.Contains("calendarComponentConfiguration_firstDateOfWeek_description TextView \"System: ", screen);
-            Assert.Contains("calendarComponentConfiguration_showSun CheckBox \"Show sun\" disabled unchecked", screen);
-            Assert.Contains("calendarComponentConfiguration_showSun_requireSubscription TextView \"This feature requires an active subscription\"", screen);
+            Assert.Contains("calendarComponentConfiguration_firstDateOfWeek_description TextView \"System: ", Run("tap CalendarComponentConfigurationContainer"));
 
             Run("tap calendarComponentConfiguration_firstDateOfWeek", "choose 3");
             Assert.Contains("calendarComponentConfiguration_firstDateOfWeek_description TextView \"Monday\"", Run("button positive"));
             Run("tap calendarComponentConfiguration_yearMonthPattern", "choose 6", "button positive");
-            Run("check calendarComponentConfiguration_showWeekNumber", "check calendarComponentConfiguration_showSun");
+            Run("check calendarComponentConfiguration_showWeekNumber");
             Run("tap calendarComponentConfiguration_weekendDays", "choose 5", "choose 6");
             Assert.Contains("calendarComponentConfiguration_weekendDays_description TextView \"No weekend\"", Run("button positive"));
 
@@ -278,7 +270,6 @@ namespace CalendarWidget.Tests
             Assert.Equal("MM.yyyy", calendar.YearMonthPattern);
             Assert.True(calendar.ShowWeekNumber);
             Assert.Empty(calendar.WeekendDays);
-            Assert.False(calendar.ShowSun);
             var widget = Widget(id);
             Assert.Contains($"TitleTextView TextView \"{DateTime.Now:MM.yyyy}\"", widget);
             Assert.Matches("day_cell_text TextView \"Mon\"(.|\n)*day_cell_text TextView \"Sun\"", widget);

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.StandIn;
-using Android.Views;
-using CalendarWidget.CalendarWidgetApp;
 using CalendarWidget.CalendarWidgetApp.Location;
 using CalendarWidget.CalendarWidgetApp.Purchases;
 using CalendarWidget.CalendarWidgetApp.Widget;
@@ -24,7 +22,7 @@ namespace CalendarWidget.Tests
         public void J5_MonthGridShowsTheMonthWithTodayEventDotsAndDimmedDays()
         {
             var today = DateTime.Today;
-            var cal = NewCalendar("J5");
+            var cal = AddCalendar("J5");
             AddEvent(cal, "Meeting", today.AddHours(10), today.AddHours(11));
             AddEvent(cal, "Skipped", today.AddHours(12), today.AddHours(13), "declined");
             var id = Add(CalendarWidget, cal, c => c.CalendarComponent.YearMonthPattern = "yyyy-MM");
@@ -117,7 +115,8 @@ namespace CalendarWidget.Tests
             var grants = LocationPermissions.ToDictionary(p => p, Host.IsGranted);
             try
             {
-                Subscribe(true);
+                Purchase(ItemType.Subscription, ProductIds.BasicSubscription);
+                Refresh();
                 foreach (var p in LocationPermissions) Host.AnswerPermission(p, false);
                 Assert.Contains("\"Show sun\" unchecked", Run(settings));
                 Run("check calendarComponentConfiguration_showSun", "button neutral", "button neutral", "permission ACCESS_FINE_LOCATION allow");
@@ -142,8 +141,7 @@ namespace CalendarWidget.Tests
             }
             finally
             {
-                Home();
-                Subscribe(false);
+                Restore();
                 foreach (var p in LocationPermissions) Host.AnswerPermission(p, grants[p]);
             }
         }
@@ -152,7 +150,7 @@ namespace CalendarWidget.Tests
         public void J10_AgendaRowsShowTheRangesEventsAndOpenThemOrTellThereIsNoCalendarApp()
         {
             var day = DateTime.Today.AddDays(1);
-            var cal = NewCalendar("J10");
+            var cal = AddCalendar("J10");
             var meeting = AddEvent(cal, "\"Team meeting\"", day.AddHours(10), day.AddHours(11));
             AddEvent(cal, "Holiday", day, day.AddDays(1), "allday");
             AddEvent(cal, "Skipped", day.AddHours(12), day.AddHours(13), "declined");
@@ -188,7 +186,7 @@ namespace CalendarWidget.Tests
         {
             var tomorrow = DateTime.Today.AddDays(1).AddHours(10);
             var nextMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 15).AddMonths(1).AddHours(10);
-            var cal = NewCalendar("J11");
+            var cal = AddCalendar("J11");
             AddEvent(cal, "Tomorrow", tomorrow, tomorrow.AddHours(1));
             AddEvent(cal, "NextMonth", nextMonth, nextMonth.AddHours(1));
             var id = Add("AddCalendarWithAgendaWidgetContainer", cal, c =>
@@ -238,7 +236,8 @@ namespace CalendarWidget.Tests
             var grants = LocationPermissions.ToDictionary(p => p, Host.IsGranted);
             try
             {
-                Subscribe(true);
+                Purchase(ItemType.Subscription, ProductIds.BasicSubscription);
+                Refresh();
                 foreach (var p in LocationPermissions) Host.AnswerPermission(p, true);
                 new WidgetConfiguration(id).CalendarComponent.ShowSun = true;
                 Run("broadcast BOOT_COMPLETED");
@@ -251,7 +250,7 @@ namespace CalendarWidget.Tests
             }
             finally
             {
-                Subscribe(false);
+                Restore();
                 foreach (var p in LocationPermissions) Host.AnswerPermission(p, grants[p]);
             }
         }
@@ -279,8 +278,6 @@ namespace CalendarWidget.Tests
             var firstOfMonth = new DateTime(day.Year, day.Month, 1);
             return firstOfMonth.AddDays(-(((int)firstOfMonth.DayOfWeek - (int)first + 7) % 7));
         }
-
-        private static long NewCalendar(string name) => long.Parse(Run("calendar add " + name).Split(' ')[1]);
 
         private static long AddEvent(long cal, string title, DateTime start, DateTime end, string flags = "") =>
             long.Parse(Run($"calendar event {cal} {title} {start:yyyy-MM-ddTHH:mm} {end:yyyy-MM-ddTHH:mm} {flags}").Split(' ')[1]);
@@ -316,27 +313,6 @@ namespace CalendarWidget.Tests
             var before = Android.Util.Log.Lines.Count(l => l.EndsWith(line));
             Run(command);
             return Android.Util.Log.Lines.Count(l => l.EndsWith(line)) > before;
-        }
-
-        /// <summary>The store reports (or stops reporting) a subscription; the purchases section refreshes the app's flags.</summary>
-        private static void Subscribe(bool on)
-        {
-            lock (InAppBillingImplementation.TestPurchases)
-            {
-                InAppBillingImplementation.TestPurchases.RemoveAll(p => p.Purchase.TransactionIdentifier == "widget-tests");
-                if (on)
-                {
-                    InAppBillingImplementation.TestPurchases.Add((ItemType.Subscription, new InAppBillingPurchase
-                    {
-                        ProductId = ProductIds.BasicSubscription, TransactionIdentifier = "widget-tests", State = PurchaseState.Purchased, IsAcknowledged = true,
-                    }));
-                }
-            }
-            Home();
-            Run("start");
-            for (var i = 0; i < 50 && PurchasedProducts.HasActiveSubscriptions != on; i++) Host.RunUntilIdle(TimeSpan.FromMilliseconds(300));
-            Home();
-            Assert.Equal(on, PurchasedProducts.HasActiveSubscriptions);
         }
     }
 }

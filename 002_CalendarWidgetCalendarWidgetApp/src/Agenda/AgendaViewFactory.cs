@@ -104,13 +104,6 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
 
         private void LoadEvents()
         {
-            if (_filter == null)
-            {
-                _logger.LogWarning($"No event filter for agenda of widget {_appWidgetId}");
-                _events = new List<CalendarEventModel>();
-                return;
-            }
-
             _events = CalendarService.GetCalendarEvents(_context, _logger, _filter).ToList();
             _logger.LogInfo($"Agenda of widget {_appWidgetId} has {_events.Count} events");
         }

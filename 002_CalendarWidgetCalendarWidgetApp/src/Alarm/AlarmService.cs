@@ -60,8 +60,8 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
             if (context.GetSystemService("alarm") is not AlarmManager alarmManager) return;
             var intent = new Intent(context, senderType);
             intent.SetAction(action);
-            // No widget id extra is needed here because the alarm is matched by sender type,
-            // action and the widget id as request code.
+            // No widget id extra is needed here because the alarm is matched by sender type and
+            // action, with the widget id as request code.
             var pendingIntent = PendingIntent.GetBroadcast(context, appWidgetId, intent, PendingIntentFlags.Immutable);
             logger.LogInfo($"Cancelling Alarm for action {action} for widget {appWidgetId}");
             alarmManager.Cancel(pendingIntent);

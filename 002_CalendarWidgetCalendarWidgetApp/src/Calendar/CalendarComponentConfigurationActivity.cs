@@ -407,9 +407,6 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent? data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-
-            Logger.LogInfo($"Configuration: Request is {requestCode}, Activity result is {resultCode}");
-
             if (requestCode == _asyncEventHandshake)
             {
                 _asyncEvent.Set();

@@ -131,7 +131,7 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
         {
             base.OnReceive(context, intent);
 
-            // Blocks for 500 ms on options-changed broadcasts. The token makes the wait throw if
+            // Blocks for 500 ms on update-options broadcasts. The token makes the wait throw if
             // the timeout fires first.
             if (intent.Action == AppWidgetManager.ActionAppwidgetOptionsChanged)
             {

@@ -1,6 +1,6 @@
 // Stand-in host: starts activities by Intent (explicit class, or the app's intent filters), runs
 // their lifecycle on the main thread, keeps the back stack, delivers activity results, and records
-// activities of other apps (calendar, settings, share) that the app starts.
+// activities of other apps (calendar, settings) that the app starts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +12,6 @@ namespace Android.StandIn
     public static partial class Host
     {
         private static readonly List<Activity> Stack = new();
-
-        /// <summary>The app's activities, bottom of the back stack first.</summary>
-        public static IReadOnlyList<Activity> Activities => Stack;
 
         public static Activity? TopActivity => Stack.LastOrDefault();
 
@@ -31,10 +28,7 @@ namespace Android.StandIn
         public static void StartMainActivity()
         {
             var type = AppTypes().First(t => t.GetCustomAttributes(typeof(ActivityAttribute), false).OfType<ActivityAttribute>().Any(a => a.MainLauncher));
-            var intent = new Intent("android.intent.action.MAIN");
-            intent.SetComponent(new ComponentName(PackageName, type.FullName!));
-            intent.SetFlags(ActivityFlags.NewTask);
-            StartActivity(Application.Context, intent, -1);
+            StartActivity(Application.Context, new Intent(Application.Context, type).SetAction("android.intent.action.MAIN").SetFlags(ActivityFlags.NewTask), -1);
             RunUntilIdle();
         }
 
@@ -68,7 +62,6 @@ namespace Android.StandIn
         {
             Intent.ActionView => HasCalendarApp && intent.Data?.Scheme == "content" && intent.Data.Host == Provider.CalendarContract.Authority,
             Provider.Settings.ActionApplicationDetailsSettings or Provider.Settings.ActionLocationSourceSettings => true,
-            "android.intent.action.SEND" or "android.intent.action.CHOOSER" => true,
             _ => false,
         };
 

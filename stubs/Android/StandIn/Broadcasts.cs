@@ -17,18 +17,11 @@ namespace Android.StandIn
         /// </summary>
         public static void SendSystemBroadcast(string action, int? widgetId = null)
         {
-            var intent = new Intent(action);
+            var intent = action.StartsWith("android.appwidget.action.") && widgetId is { } id && FindWidget(id) is { } widget
+                ? WidgetIntent(action, widget)
+                : new Intent(action);
             if (action == Intent.ActionProviderChanged) intent.SetData(Provider.CalendarContract.ContentUri);
-            if (widgetId is { } id)
-            {
-                intent.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { id });
-                var widget = Widgets.FirstOrDefault(w => w.Id == id);
-                if (action.StartsWith("android.appwidget.action.") && widget != null)
-                {
-                    intent.PutExtra(AppWidgetManager.ExtraAppwidgetId, id);
-                    intent.SetComponent(new ComponentName(PackageName, widget.Provider.FullName!));
-                }
-            }
+            if (widgetId != null) intent.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { widgetId.Value });
             SendBroadcast(intent);
             RunUntilIdle();
         }

@@ -47,7 +47,7 @@ namespace Android.StandIn
         /// status adds the device owner as an attendee with that status.
         /// </summary>
         public long AddEvent(long calendarId, string title, DateTimeOffset begin, DateTimeOffset end, bool allDay = false,
-            CalendarAttendeesStatus? selfAttendeeStatus = null, int? color = null, string? description = null)
+            CalendarAttendeesStatus? selfAttendeeStatus = null)
         {
             if (allDay)
             {
@@ -55,8 +55,8 @@ namespace Android.StandIn
                 end = new DateTimeOffset(end.Date, TimeSpan.Zero);
             }
             var zone = allDay ? "UTC" : TimeZoneInfo.Local.Id;
-            var id = Insert("INSERT INTO Events (calendar_id, title, description, dtstart, dtend, allDay, eventTimezone, eventEndTimezone, eventColor, selfAttendeeStatus) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
-                calendarId, title, description, begin.ToUnixTimeMilliseconds(), end.ToUnixTimeMilliseconds(), allDay ? 1 : 0, zone, zone, color, (int)(selfAttendeeStatus ?? CalendarAttendeesStatus.None));
+            var id = Insert("INSERT INTO Events (calendar_id, title, dtstart, dtend, allDay, eventTimezone, eventEndTimezone, selfAttendeeStatus) VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+                calendarId, title, begin.ToUnixTimeMilliseconds(), end.ToUnixTimeMilliseconds(), allDay ? 1 : 0, zone, zone, (int)(selfAttendeeStatus ?? CalendarAttendeesStatus.None));
             if (selfAttendeeStatus != null) Insert("INSERT INTO Attendees (event_id, attendeeStatus) VALUES (?, ?)", id, (int)selfAttendeeStatus);
             NotifyChange();
             return id;
@@ -115,7 +115,7 @@ namespace Android.StandIn
                             _ => SQLite3.ColumnString(stmt, c),
                         }).ToArray());
                     }
-                    return new RowsCursor(columns, rows);
+                    return new RowsCursor(rows);
                 }
                 finally
                 {
@@ -150,15 +150,11 @@ namespace Android.StandIn
         private static void NotifyChange() =>
             Host.SendBroadcast(new Intent(Intent.ActionProviderChanged).SetData(CalendarContract.ContentUri));
 
-        private sealed class RowsCursor(string[] columns, List<object?[]> rows) : Java.Lang.Object, ICursor
+        private sealed class RowsCursor(List<object?[]> rows) : Java.Lang.Object, ICursor
         {
             private int _position = -1;
 
             public int Count => rows.Count;
-
-            public void Close() { }
-
-            public int GetColumnIndex(string? columnName) => Array.IndexOf(columns, columnName);
 
             public int GetInt(int columnIndex) => (int)GetLong(columnIndex);
 

@@ -26,20 +26,25 @@ namespace Android.StandIn
         /// The concrete classes of the app assemblies (where Android reads the manifest); the
         /// assemblies beside the program are loaded first, so components are known before the app runs.
         /// </summary>
-        internal static IEnumerable<Type> AppTypes() =>
-            LoadedAll.Value.GetAssemblies()
-                .Where(a => !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android"))
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.OfType<Type>(); } })
-                .Where(t => !t.IsAbstract && t.IsClass);
+        internal static IEnumerable<Type> AppTypes()
+        {
+            _ = LoadedAll.Value;
+            return LoadedTypes(a => a.GetReferencedAssemblies().Any(r => r.Name == "Mono.Android")).Where(t => !t.IsAbstract && t.IsClass);
+        }
 
-        private static readonly Lazy<AppDomain> LoadedAll = new(() =>
+        private static readonly Lazy<bool> LoadedAll = new(() =>
         {
             foreach (var file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
             {
                 try { Assembly.Load(AssemblyName.GetAssemblyName(file)); }
                 catch (Exception) { }
             }
-            return AppDomain.CurrentDomain;
+            return true;
         });
+
+        /// <summary>The types of the loaded assemblies (those of them that load), of the assemblies the filter takes.</summary>
+        internal static IEnumerable<Type> LoadedTypes(Func<Assembly, bool>? where = null) =>
+            AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && (where == null || where(a)))
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.OfType<Type>(); } });
     }
 }

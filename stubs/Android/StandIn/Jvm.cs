@@ -139,9 +139,7 @@ namespace Android.StandIn
             GetObject(NewRef(javaObject), JniHandleOwnership.TransferLocalRef, typeof(Java.Lang.Object));
 
         private static Type? BoundType(string className, Type type) =>
-            AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.OfType<Type>(); } })
-                .FirstOrDefault(t => t.IsClass && !t.IsAbstract && type.IsAssignableFrom(t) && t.GetCustomAttribute<RegisterAttribute>(false)?.Name == className);
+            Host.LoadedTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && type.IsAssignableFrom(t) && t.GetCustomAttribute<RegisterAttribute>(false)?.Name == className);
 
         /// <summary>The [Register] names of a managed type, its bases and its interfaces: the Java classes its Acw is an instance of.</summary>
         private static IEnumerable<string> RegisteredNames(Type type)

@@ -2,7 +2,6 @@
 // (Android's Looper); Android.App.Application.SynchronizationContext posts to it.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 
@@ -15,9 +14,6 @@ namespace Android.StandIn
         private static int _pumpThreadId = -1;
 
         internal static readonly MainThreadContext MainContext = new();
-
-        /// <summary>Exceptions that escaped work on the main thread (an app crash on a phone); the pump goes on.</summary>
-        public static List<Exception> Crashes { get; } = new();
 
         /// <summary>True on the thread that is pumping the main queue right now.</summary>
         public static bool IsMainThread => Environment.CurrentManagedThreadId == _pumpThreadId;
@@ -39,10 +35,10 @@ namespace Android.StandIn
 
         /// <summary>
         /// Pumps the main queue on the calling thread until it has stayed empty for the quiet period
-        /// (default 200 ms) and no thread-pool work is waiting, or for at most the cap (default 30 s).
+        /// (default 200 ms) and no thread-pool work is waiting, or for at most 30 s.
         /// </summary>
-        public static void RunUntilIdle(TimeSpan? quiet = null, TimeSpan? cap = null) =>
-            Pump(null, quiet ?? TimeSpan.FromMilliseconds(200), cap ?? TimeSpan.FromSeconds(30));
+        public static void RunUntilIdle(TimeSpan? quiet = null) =>
+            Pump(null, quiet ?? TimeSpan.FromMilliseconds(200), TimeSpan.FromSeconds(30));
 
         /// <summary>Pumps until done() is true (checked between items), the queue is quiet, or the cap passes.</summary>
         internal static void Pump(Func<bool>? done, TimeSpan quiet, TimeSpan cap)
@@ -61,12 +57,9 @@ namespace Android.StandIn
                     {
                         if (MainQueue.TryTake(out var item, 20))
                         {
+                            // An exception that escapes is an app crash on a phone: it is logged and the pump goes on.
                             try { item.Callback(item.State); }
-                            catch (Exception e)
-                            {
-                                Crashes.Add(e);
-                                Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main " + e);
-                            }
+                            catch (Exception e) { Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main " + e); }
                             idle.Restart();
                         }
                         else if (ThreadPool.PendingWorkItemCount > 0) idle.Restart();
@@ -84,17 +77,6 @@ namespace Android.StandIn
         internal sealed class MainThreadContext : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object? state) => MainQueue.Add((d, state));
-
-            public override void Send(SendOrPostCallback d, object? state)
-            {
-                if (IsMainThread) d(state);
-                else
-                {
-                    using var finished = new ManualResetEventSlim();
-                    Post(s => { try { d(s); } finally { finished.Set(); } }, state);
-                    finished.Wait();
-                }
-            }
 
             public override SynchronizationContext CreateCopy() => this;
         }

@@ -51,12 +51,9 @@ namespace Android.StandIn
 
         internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
-            var prompt = new PermissionPrompt(activity, permissions, requestCode);
             if (permissions.All(IsGranted))
-            {
                 Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
-            }
-            else Prompts.Add(prompt);
+            else Prompts.Add(new PermissionPrompt(activity, permissions, requestCode));
         }
 
         private static string GrantsFile => Path.Combine(DataDirectory, "permissions.txt");

@@ -15,7 +15,7 @@ namespace Android.StandIn
         private static Dictionary<string, Dictionary<string, int>>? _resourceIds;
 
         /// <summary>The folder holding the app's layout/, values/ and drawable/ folders.</summary>
-        public static string ResourcesDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesDirectory { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>Maps a resource name to its id, per kind ("Id", "Layout", "String", "Plurals", "Drawable"...); 0 when unknown.</summary>
         public static int ResourceId(string kind, string name) =>
@@ -25,14 +25,16 @@ namespace Android.StandIn
         public static string? ResourceName(string kind, int id) =>
             ResourceIds().TryGetValue(kind, out var ids) ? ids.FirstOrDefault(p => p.Value == id).Key : null;
 
-        /// <summary>The XML file Resources/folder/name.xml; names compare ignoring case, as aapt lower-cases file names.</summary>
-        internal static string? ResourceFile(string folder, string name)
+        /// <summary>The XML files of Resources/folder (none when it is missing).</summary>
+        internal static IEnumerable<string> ResourceFiles(string folder)
         {
             var dir = Path.Combine(ResourcesDirectory, folder);
-            return Directory.Exists(dir)
-                ? Directory.EnumerateFiles(dir, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
-                : null;
+            return Directory.Exists(dir) ? Directory.EnumerateFiles(dir, "*.xml") : [];
         }
+
+        /// <summary>The XML file Resources/folder/name.xml; names compare ignoring case, as aapt lower-cases file names.</summary>
+        internal static string? ResourceFile(string folder, string name) =>
+            ResourceFiles(folder).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>Resolves escapes and quotes in a resource string as aapt does.</summary>
         internal static string UnescapeResourceString(string raw)
@@ -61,10 +63,7 @@ namespace Android.StandIn
             {
                 if (_resourceIds != null) return _resourceIds;
                 var map = new Dictionary<string, Dictionary<string, int>>();
-                var classes = AppDomain.CurrentDomain.GetAssemblies()
-                    .Where(a => !a.IsDynamic)
-                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.OfType<Type>(); } })
-                    .Where(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
+                var classes = LoadedTypes().Where(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
                 foreach (var kind in classes.SelectMany(t => t.GetNestedTypes()))
                 {
                     if (!map.TryGetValue(kind.Name, out var ids)) map[kind.Name] = ids = new();

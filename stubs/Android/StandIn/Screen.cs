@@ -84,7 +84,7 @@ namespace Android.StandIn
             var name = view.Id != View.NoId ? Host.ResourceName("Id", view.Id) : null;
             text.Append(new string(' ', depth * 2)).Append(prefix).Append(name != null ? name + " " : "").Append(view.GetType().Name);
             if (view is TextView textView) text.Append(Quote(textView.Text));
-            if (view.Visibility != ViewStates.Visible) text.Append(view.Visibility == ViewStates.Gone ? " gone" : " invisible");
+            if (view.Visibility == ViewStates.Gone) text.Append(" gone");
             if (!view.Enabled) text.Append(" disabled");
             if (view is CompoundButton box) text.Append(box.Checked ? " checked" : " unchecked");
             if (view is ProgressBar bar) text.Append($" progress={bar.Progress}/{bar.Max}{(bar.Min != 0 ? $" min={bar.Min}" : "")}");

@@ -3,7 +3,7 @@ namespace Android.StandIn
 {
     public static partial class Host
     {
-        public static string PackageName { get; set; } = "com.belmevo.calendarwidgetapp";
+        public static string PackageName { get; } = "com.belmevo.calendarwidgetapp";
 
         private static readonly App.Job.JobScheduler JobScheduler = new();
 

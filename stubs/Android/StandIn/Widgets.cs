@@ -8,7 +8,6 @@ using System.Linq;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
-using Android.OS;
 using Android.Views;
 using Android.Widget;
 
@@ -19,7 +18,6 @@ namespace Android.StandIn
     {
         public int Id { get; } = id;
         public Type Provider { get; } = provider;
-        public Bundle Options { get; } = new();
 
         /// <summary>The RemoteViews last given to AppWidgetManager.UpdateAppWidget.</summary>
         public RemoteViews? Views { get; internal set; }
@@ -33,6 +31,12 @@ namespace Android.StandIn
 
         public static IReadOnlyList<PlacedWidget> Widgets => LoadWidgets();
 
+        internal static PlacedWidget? FindWidget(int appWidgetId) => Widgets.FirstOrDefault(w => w.Id == appWidgetId);
+
+        /// <summary>A broadcast of the widget's provider carrying the widget's id (appWidgetId).</summary>
+        internal static Intent WidgetIntent(string action, PlacedWidget widget) =>
+            new Intent(Application.Context, widget.Provider).SetAction(action).PutExtra(AppWidgetManager.ExtraAppwidgetId, widget.Id);
+
         /// <summary>The user removes the widget from the home screen; its provider gets APPWIDGET_DELETED.</summary>
         public static void DeleteWidget(int appWidgetId)
         {
@@ -42,7 +46,7 @@ namespace Android.StandIn
 
         /// <summary>The widget drawn from its last RemoteViews, list rows included; null when it has none.</summary>
         public static View? DrawWidget(int appWidgetId) =>
-            Widgets.FirstOrDefault(w => w.Id == appWidgetId)?.Views?.Apply(Application.Context, null);
+            FindWidget(appWidgetId)?.Views?.Apply(Application.Context, null);
 
         /// <summary>
         /// Taps a view of the drawn widget (its click PendingIntent is sent); with a row, that row of
@@ -51,7 +55,7 @@ namespace Android.StandIn
         /// </summary>
         public static bool ClickWidgetView(int appWidgetId, int viewId, int? row = null)
         {
-            var matches = Descendants(DrawWidget(appWidgetId)).Where(v => v.Id == viewId).ToList();
+            var matches = View.Descendants(DrawWidget(appWidgetId)).Where(v => v.Id == viewId).ToList();
             var view = matches.FirstOrDefault();
             if (row != null) view = view is AbsListView list ? (row < list.ChildCount ? list.GetChildAt(row.Value) : null) : matches.ElementAtOrDefault(row.Value);
             if (view == null) return false;
@@ -63,9 +67,6 @@ namespace Android.StandIn
             RunUntilIdle();
             return true;
         }
-
-        private static IEnumerable<View> Descendants(View? view) =>
-            view == null ? [] : new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : []);
 
         internal static int AllocateWidgetId()
         {
@@ -85,13 +86,10 @@ namespace Android.StandIn
 
         internal static void RemoveWidget(int appWidgetId)
         {
-            var widget = LoadWidgets().FirstOrDefault(w => w.Id == appWidgetId);
-            if (widget == null) return;
+            if (FindWidget(appWidgetId) is not { } widget) return;
             LoadWidgets().Remove(widget);
             SaveWidgets();
-            var intent = new Intent(AppWidgetManager.ActionAppwidgetDeleted).SetComponent(new ComponentName(PackageName, widget.Provider.FullName!));
-            intent.PutExtra(AppWidgetManager.ExtraAppwidgetId, appWidgetId);
-            SendBroadcast(intent);
+            SendBroadcast(WidgetIntent(AppWidgetManager.ActionAppwidgetDeleted, widget));
         }
 
         private static string WidgetsFile => Path.Combine(DataDirectory, "widgets.txt");

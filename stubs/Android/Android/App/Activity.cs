@@ -5,13 +5,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 
-namespace Android.Views
-{
-    public partial class ContextThemeWrapper : ContextWrapper
-    {
-    }
-}
-
 namespace Android.App
 {
     public enum Result
@@ -20,7 +13,7 @@ namespace Android.App
         Ok = -1,
     }
 
-    public partial class Activity : ContextThemeWrapper
+    public partial class Activity : ContextWrapper
     {
         internal Activity? Caller;
         internal int RequestCode = -1;
@@ -42,8 +35,6 @@ namespace Android.App
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent? data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Content.PM.Permission[] grantResults) { }
 
@@ -84,8 +75,8 @@ namespace Android.App
         internal void PerformStart() { Started = true; OnStart(); }
         internal void PerformResume() { Resumed = true; OnResume(); }
         internal void PerformPause() { Resumed = false; OnPause(); }
-        internal void PerformStop() { Started = false; OnStop(); }
-        internal void PerformDestroy() { IsFinishing = true; IsDestroyed = true; OnDestroy(); }
+        internal void PerformStop() => Started = false;
+        internal void PerformDestroy() => IsFinishing = IsDestroyed = true;
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent? data) => OnActivityResult(requestCode, resultCode, data);
     }
 }

@@ -22,7 +22,7 @@ namespace Android.App
             lock (Alarms)
             {
                 Cancel(operation);
-                Alarms.Add(new StandIn.Alarm(type, triggerAtMillis, intervalMillis, operation));
+                Alarms.Add(new StandIn.Alarm(triggerAtMillis, intervalMillis, operation));
             }
         }
 
@@ -36,9 +36,8 @@ namespace Android.App
 namespace Android.StandIn
 {
     /// <summary>An alarm set with AlarmManager.</summary>
-    public sealed class Alarm(App.AlarmType type, long triggerAtMillis, long intervalMillis, App.PendingIntent operation)
+    public sealed class Alarm(long triggerAtMillis, long intervalMillis, App.PendingIntent operation)
     {
-        public App.AlarmType Type { get; } = type;
         public long TriggerAtMillis { get; internal set; } = triggerAtMillis;
         public long IntervalMillis { get; } = intervalMillis;
         public App.PendingIntent Operation { get; } = operation;

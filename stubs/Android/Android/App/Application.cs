@@ -15,7 +15,5 @@ namespace Android.App
     public abstract partial class Service : Content.ContextWrapper
     {
         public virtual void OnCreate() { }
-
-        public virtual void OnDestroy() { }
     }
 }

@@ -8,13 +8,9 @@ using Android.Views;
 
 namespace Android.App
 {
-    public partial class Dialog : Java.Lang.Object, IDialogInterface
+    public partial class Dialog : Java.Lang.Object
     {
-        public Dialog(Context context) => Context = context;
-
-        public Context Context { get; }
-
-        public bool IsShowing { get { lock (Host.Dialogs) return Host.Dialogs.Contains(this); } }
+        public Dialog(Context context) { }
 
         public virtual void Show()
         {
@@ -56,8 +52,6 @@ namespace Android.App
 
             public virtual Builder? SetMessage(int messageId) { _dialog.Message = Text(messageId); return this; }
 
-            public virtual Builder? SetMessage(string? message) { _dialog.Message = message; return this; }
-
             public virtual Builder? SetCancelable(bool cancelable) { _dialog.Cancelable = cancelable; return this; }
 
             public virtual Builder? SetView(View? view) { _dialog.ContentView = view; return this; }
@@ -83,8 +77,6 @@ namespace Android.App
             public virtual Builder? SetNegativeButton(string? text, EventHandler<DialogClickEventArgs>? handler) => SetButton(IDialogInterface.ButtonNegative, text, handler);
 
             public virtual Builder? SetNeutralButton(int textId, EventHandler<DialogClickEventArgs>? handler) => SetButton(IDialogInterface.ButtonNeutral, Text(textId), handler);
-
-            public virtual Builder? SetNeutralButton(string? text, EventHandler<DialogClickEventArgs>? handler) => SetButton(IDialogInterface.ButtonNeutral, text, handler);
 
             private Builder SetButton(int which, string? text, EventHandler<DialogClickEventArgs>? handler)
             {

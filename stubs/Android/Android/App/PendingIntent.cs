@@ -1,7 +1,7 @@
 // Stand-in for Android.App.PendingIntent (Mono.Android): a token for sending an intent later.
-// Identity, as on Android: kind (broadcast/activity), request code, and the intent's action, data
-// and component; extras are not compared. Asking again for an existing one returns it with its
-// first extras kept, unless UpdateCurrent (replaces the extras) or CancelCurrent is given.
+// Identity, as on Android: request code, and the intent's action, data and component; extras are
+// not compared. Asking again for an existing one returns it with its first extras kept, unless
+// UpdateCurrent is given (replaces the extras).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,21 +15,16 @@ namespace Android.App
         Mutable = 0x2000000,
         Immutable = 0x4000000,
         UpdateCurrent = 0x8000000,
-        CancelCurrent = 0x10000000,
-        NoCreate = 0x20000000,
-        OneShot = 0x40000000,
     }
 
     public sealed partial class PendingIntent : Java.Lang.Object
     {
         private static readonly List<PendingIntent> Active = new();
 
-        private readonly bool _broadcast;
         private readonly int _requestCode;
 
-        private PendingIntent(bool broadcast, int requestCode, Intent intent, PendingIntentFlags flags)
+        private PendingIntent(int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            _broadcast = broadcast;
             _requestCode = requestCode;
             Intent = intent;
             Flags = flags;
@@ -39,9 +34,22 @@ namespace Android.App
 
         internal PendingIntentFlags Flags { get; }
 
-        public static PendingIntent? GetBroadcast(Context? context, int requestCode, Intent intent, PendingIntentFlags flags) => Get(true, requestCode, intent, flags);
-
-        public static PendingIntent? GetActivity(Context? context, int requestCode, Intent intent, PendingIntentFlags flags) => Get(false, requestCode, intent, flags);
+        public static PendingIntent? GetBroadcast(Context? context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            lock (Active)
+            {
+                var existing = Active.FirstOrDefault(p => p._requestCode == requestCode
+                    && p.Intent.Action == intent.Action && Equals(p.Intent.Data, intent.Data) && Equals(p.Intent.Component, intent.Component));
+                if (existing != null)
+                {
+                    if (flags.HasFlag(PendingIntentFlags.UpdateCurrent)) existing.Intent.ReplaceExtras(intent);
+                    return existing;
+                }
+                var created = new PendingIntent(requestCode, new Intent(intent), flags);
+                Active.Add(created);
+                return created;
+            }
+        }
 
         public void Send() => Send(null);
 
@@ -57,36 +65,10 @@ namespace Android.App
         internal void Send(Intent? fillIn)
         {
             lock (Active)
-            {
                 if (!Active.Contains(this)) return;
-                if (Flags.HasFlag(PendingIntentFlags.OneShot)) Active.Remove(this);
-            }
             var intent = new Intent(Intent);
-            if (fillIn != null && !Flags.HasFlag(PendingIntentFlags.Immutable)) intent.FillIn(fillIn, 0);
-            if (_broadcast) StandIn.Host.SendBroadcast(intent);
-            else StandIn.Host.StartActivity(Application.Context, intent.SetFlags(intent.Flags | ActivityFlags.NewTask), -1);
-        }
-
-        private static PendingIntent? Get(bool broadcast, int requestCode, Intent intent, PendingIntentFlags flags)
-        {
-            lock (Active)
-            {
-                var existing = Active.FirstOrDefault(p => p._broadcast == broadcast && p._requestCode == requestCode
-                    && p.Intent.Action == intent.Action && Equals(p.Intent.Data, intent.Data) && Equals(p.Intent.Component, intent.Component));
-                if (existing != null && flags.HasFlag(PendingIntentFlags.CancelCurrent))
-                {
-                    Active.Remove(existing);
-                    existing = null;
-                }
-                if (existing != null || flags.HasFlag(PendingIntentFlags.NoCreate))
-                {
-                    if (existing != null && flags.HasFlag(PendingIntentFlags.UpdateCurrent)) existing.Intent.ReplaceExtras(intent);
-                    return existing;
-                }
-                var created = new PendingIntent(broadcast, requestCode, new Intent(intent), flags);
-                Active.Add(created);
-                return created;
-            }
+            if (fillIn != null && !Flags.HasFlag(PendingIntentFlags.Immutable)) intent.FillIn(fillIn);
+            StandIn.Host.SendBroadcast(intent);
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Android.Appwidget (Mono.Android): AppWidgetManager (placed widgets, pinning, options,
-// the last RemoteViews of each widget), AppWidgetProvider and AppWidgetHost. The placed widgets
+// Stand-in for Android.Appwidget (Mono.Android): AppWidgetManager (placed widgets, pinning, options
+// broadcasts, the last RemoteViews of each widget), AppWidgetProvider and AppWidgetHost. The placed widgets
 // are the launcher's, kept by the host (StandIn/Widgets.cs).
 using System.Linq;
 using Android.App;
@@ -18,7 +18,6 @@ namespace Android.Appwidget
         public const string ActionAppwidgetUpdate = "android.appwidget.action.APPWIDGET_UPDATE";
         public const string ExtraAppwidgetId = "appWidgetId";
         public const string ExtraAppwidgetIds = "appWidgetIds";
-        public const string ExtraAppwidgetOptions = "appWidgetOptions";
         public const int InvalidAppwidgetId = 0;
         public const string MetaDataAppwidgetProvider = "android.appwidget.provider";
 
@@ -44,57 +43,33 @@ namespace Android.Appwidget
             if (!Host.PinSupported) return false;
             var type = Host.FindComponentType(provider.ClassName)!;
             var id = Host.PlaceWidget(type);
-            var update = new Intent(ActionAppwidgetUpdate).SetComponent(new ComponentName(Host.PackageName, type.FullName!));
-            update.PutExtra(ExtraAppwidgetIds, new[] { id });
-            Host.SendBroadcast(update);
-            var configure = new Intent(ActionAppwidgetConfigure);
-            configure.PutExtra(ExtraAppwidgetId, id);
-            configure.SetFlags(ActivityFlags.NewTask);
-            try { Host.StartActivity(Application.Context, configure, -1); }
+            Host.SendBroadcast(new Intent(Application.Context, type).SetAction(ActionAppwidgetUpdate).PutExtra(ExtraAppwidgetIds, new[] { id }));
+            try { Host.StartActivity(Application.Context, new Intent(ActionAppwidgetConfigure).PutExtra(ExtraAppwidgetId, id).SetFlags(ActivityFlags.NewTask), -1); }
             catch (ActivityNotFoundException) { }
-            var result = new Intent();
-            result.PutExtra(ExtraAppwidgetId, id);
-            successCallback?.Send(result);
+            successCallback?.Send(new Intent().PutExtra(ExtraAppwidgetId, id));
             return true;
         }
 
         public void UpdateAppWidget(int appWidgetId, RemoteViews? views)
         {
-            var widget = Host.Widgets.FirstOrDefault(w => w.Id == appWidgetId);
-            if (widget != null) widget.Views = views;
+            if (Host.FindWidget(appWidgetId) is { } widget) widget.Views = views;
         }
 
-        public Bundle? GetAppWidgetOptions(int appWidgetId) => new(Host.Widgets.FirstOrDefault(w => w.Id == appWidgetId)?.Options);
-
-        /// <summary>Merges the options and sends the provider APPWIDGET_UPDATE_OPTIONS.</summary>
+        /// <summary>Sends the provider APPWIDGET_UPDATE_OPTIONS (nothing reads the options back, so they are not kept).</summary>
         public void UpdateAppWidgetOptions(int appWidgetId, Bundle? options)
         {
-            var widget = Host.Widgets.FirstOrDefault(w => w.Id == appWidgetId);
-            if (widget == null) return;
-            if (options != null) widget.Options.PutAll(options);
-            var intent = new Intent(ActionAppwidgetOptionsChanged).SetComponent(new ComponentName(Host.PackageName, widget.Provider.FullName!));
-            intent.PutExtra(ExtraAppwidgetId, appWidgetId);
-            Host.SendBroadcast(intent);
+            if (Host.FindWidget(appWidgetId) is { } widget) Host.SendBroadcast(Host.WidgetIntent(ActionAppwidgetOptionsChanged, widget));
         }
     }
 
     public partial class AppWidgetProvider : BroadcastReceiver
     {
-        /// <summary>Dispatches the widget broadcasts to the callbacks, as Android does.</summary>
+        /// <summary>Dispatches APPWIDGET_DELETED to OnDeleted, as Android does (the app overrides no other callback).</summary>
         public override void OnReceive(Context? context, Intent? intent)
         {
-            switch (intent?.Action)
-            {
-                case AppWidgetManager.ActionAppwidgetUpdate when intent.GetIntArrayExtra(AppWidgetManager.ExtraAppwidgetIds) is { Length: > 0 } ids:
-                    OnUpdate(context, AppWidgetManager.GetInstance(context), ids);
-                    break;
-                case AppWidgetManager.ActionAppwidgetDeleted when intent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, 0) is var id and not 0:
-                    OnDeleted(context, new[] { id });
-                    break;
-            }
+            if (intent?.Action == AppWidgetManager.ActionAppwidgetDeleted && intent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, 0) is var id and not 0)
+                OnDeleted(context, new[] { id });
         }
-
-        public virtual void OnUpdate(Context? context, AppWidgetManager? appWidgetManager, int[]? appWidgetIds) { }
 
         public virtual void OnDeleted(Context? context, int[]? appWidgetIds) { }
     }

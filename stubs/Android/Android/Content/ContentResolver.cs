@@ -25,11 +25,9 @@ namespace Android.Content
 
 namespace Android.Database
 {
-    public partial interface ICursor : System.IDisposable
+    public partial interface ICursor
     {
         int Count { get; }
-        void Close();
-        int GetColumnIndex(string? columnName);
         int GetInt(int columnIndex);
         long GetLong(int columnIndex);
         string? GetString(int columnIndex);

@@ -26,8 +26,6 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent) => StandIn.Host.StartActivity(this, intent, -1);
 
-        public virtual void SendBroadcast(Intent? intent) => StandIn.Host.SendBroadcast(intent!);
-
         public virtual PM.Permission CheckSelfPermission(string permission) =>
             StandIn.Host.IsGranted(permission) ? PM.Permission.Granted : PM.Permission.Denied;
     }

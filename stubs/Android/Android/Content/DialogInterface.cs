@@ -8,8 +8,6 @@ namespace Android.Content
         const int ButtonPositive = -1;
         const int ButtonNegative = -2;
         const int ButtonNeutral = -3;
-
-        void Dismiss();
     }
 
     public partial class DialogClickEventArgs : EventArgs

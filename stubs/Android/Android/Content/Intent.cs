@@ -9,8 +9,6 @@ namespace Android.Content
 {
     public enum IntentUriType
     {
-        None = 0,
-        Scheme = 1,
         AndroidAppScheme = 2,
     }
 
@@ -19,15 +17,6 @@ namespace Android.Content
     {
         ClearTask = 0x8000,
         NewTask = 0x10000000,
-    }
-
-    [Flags]
-    public enum FillInFlags
-    {
-        Action = 1,
-        Data = 2,
-        Component = 8,
-        Package = 16,
     }
 
     public partial class Intent : Java.Lang.Object
@@ -48,9 +37,7 @@ namespace Android.Content
 
         public Intent(string? action) => Action = action;
 
-        public Intent(Context packageContext, Type type) : this(packageContext, Java.Lang.Class.FromType(type)) { }
-
-        public Intent(Context packageContext, Java.Lang.Class? cls) => Component = new ComponentName(packageContext, cls!);
+        public Intent(Context packageContext, Type type) => Component = new ComponentName(packageContext, Java.Lang.Class.FromType(type));
 
         public Intent(Intent o)
         {
@@ -59,7 +46,7 @@ namespace Android.Content
             Data = o.Data;
             Package = o.Package;
             Flags = o.Flags;
-            _extras = o._extras == null ? null : new Bundle(o._extras);
+            ReplaceExtras(o);
         }
 
         public string? Action { get; private set; }
@@ -79,8 +66,6 @@ namespace Android.Content
 
         public Intent SetAction(string? action) { Action = action; return this; }
 
-        public Intent SetComponent(ComponentName? component) { Component = component; return this; }
-
         public Intent SetData(Net.Uri? data) { Data = data; return this; }
 
         public Intent SetPackage(string? packageName) { Package = packageName; return this; }
@@ -95,7 +80,7 @@ namespace Android.Content
 
         public Intent ReplaceExtras(Intent src)
         {
-            _extras = src._extras == null ? null : new Bundle(src._extras);
+            _extras = src.Extras;
             return this;
         }
 
@@ -118,25 +103,18 @@ namespace Android.Content
         public Java.Lang.Object? GetParcelableExtra(string name, Java.Lang.Class clazz) =>
             Get(name) is Java.Lang.Object v && clazz.Type.IsInstanceOfType(v) ? v : null;
 
-        /// <summary>
-        /// Copies the other intent's action, data and package where this one has none (or the flag
-        /// asks), its component only with the Component flag, and merges its extras over these.
-        /// </summary>
-        public FillInFlags FillIn(Intent other, FillInFlags flags)
+        /// <summary>Intent.fillIn with no flags (for PendingIntent.Send): the other's action, data and package where this has none, its extras over these.</summary>
+        internal void FillIn(Intent other)
         {
-            FillInFlags changed = 0;
-            if (other.Action != null && (Action == null || flags.HasFlag(FillInFlags.Action))) { Action = other.Action; changed |= FillInFlags.Action; }
-            if (other.Data != null && (Data == null || flags.HasFlag(FillInFlags.Data))) { Data = other.Data; changed |= FillInFlags.Data; }
-            if (other.Package != null && (Package == null || flags.HasFlag(FillInFlags.Package))) { Package = other.Package; changed |= FillInFlags.Package; }
-            if (other.Component != null && flags.HasFlag(FillInFlags.Component)) { Component = other.Component; changed |= FillInFlags.Component; }
+            Action ??= other.Action;
+            Data ??= other.Data;
+            Package ??= other.Package;
             if (other._extras != null) PutExtras(other._extras);
-            return changed;
         }
 
         /// <summary>The android-app: form: android-app://package#Intent;action=..;component=..;l.key=..;end.</summary>
         public string ToUri(IntentUriType flags)
         {
-            if (flags != IntentUriType.AndroidAppScheme) throw new NotSupportedException(flags.ToString());
             if (Package == null) throw new ArgumentException("Intent must include an explicit package name to build an android-app: Uri");
             var uri = new StringBuilder($"android-app://{Package}#Intent;");
             if (Action != null) uri.Append($"action={Uri.EscapeDataString(Action)};");

@@ -1,6 +1,5 @@
 // Stand-in for Android.Locations.LocationManager and Location (Mono.Android): fixes come from the
 // device (StandIn.Host.DeliverLocation) and go to the PendingIntents registered for updates.
-using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
@@ -9,29 +8,20 @@ namespace Android.Locations
 {
     public partial class Location : Java.Lang.Object, OS.IParcelable
     {
-        public Location(string? provider) => Provider = provider;
-
-        public string? Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-
-        /// <summary>Unix time of the fix in ms.</summary>
-        public long Time { get; set; }
     }
 
     public partial class LocationManager : Java.Lang.Object
     {
-        public const string GpsProvider = "gps";
         public const string KeyLocationChanged = "location";
         public const string NetworkProvider = "network";
-        public const string PassiveProvider = "passive";
 
         internal readonly List<PendingIntent> Listeners = new();
         internal Location? LastKnown;
 
-        public bool IsLocationEnabled => StandIn.Host.LocationEnabled;
-
-        public bool IsProviderEnabled(string provider) => StandIn.Host.LocationEnabled;
+        /// <summary>Location services are always on on the stand-in device.</summary>
+        public bool IsProviderEnabled(string provider) => true;
 
         /// <summary>Null without a location permission or before the first fix.</summary>
         public Location? GetLastKnownLocation(string provider) => StandIn.Host.HasLocationPermission ? LastKnown : null;
@@ -58,19 +48,14 @@ namespace Android.StandIn
             IsGranted("android.permission.ACCESS_COARSE_LOCATION") || IsGranted("android.permission.ACCESS_FINE_LOCATION");
 
         /// <summary>
-        /// A network location fix: with location on and a location permission granted, every
+        /// A network location fix: with a location permission granted, every
         /// PendingIntent registered for updates is sent with the Location as extra "location"
         /// (dropped by immutable PendingIntents, as on Android).
         /// </summary>
         public static void DeliverLocation(double latitude, double longitude)
         {
-            if (!LocationEnabled || !HasLocationPermission) return;
-            var location = new Locations.Location(Locations.LocationManager.NetworkProvider)
-            {
-                Latitude = latitude,
-                Longitude = longitude,
-                Time = DateTimeOffset.Now.ToUnixTimeMilliseconds(),
-            };
+            if (!HasLocationPermission) return;
+            var location = new Locations.Location { Latitude = latitude, Longitude = longitude };
             LocationManager.LastKnown = location;
             App.PendingIntent[] listeners;
             lock (LocationManager.Listeners) listeners = LocationManager.Listeners.ToArray();

@@ -16,8 +16,6 @@ namespace Android.OS
 
         public Bundle(Bundle? b) => Map = b == null ? new() : new(b.Map);
 
-        public ICollection<string> KeySet() => Map.Keys;
-
         public void PutString(string? key, string? value) => Map[key!] = value;
 
         public string? GetString(string? key) => Map.GetValueOrDefault(key!) as string;
@@ -26,10 +24,5 @@ namespace Android.OS
         public int GetInt(string? key) => Map.GetValueOrDefault(key!) is int v ? v : 0;
 
         public int[]? GetIntArray(string? key) => Map.GetValueOrDefault(key!) as int[];
-
-        public void PutAll(Bundle bundle)
-        {
-            foreach (var (key, value) in bundle.Map) Map[key] = value;
-        }
     }
 }

@@ -5,10 +5,7 @@ namespace Android.Provider
     public enum CalendarAttendeesStatus
     {
         None = 0,
-        Accepted = 1,
         Declined = 2,
-        Invited = 3,
-        Tentative = 4,
     }
 
     public sealed partial class CalendarContract : Java.Lang.Object

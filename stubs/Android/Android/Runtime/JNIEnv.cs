@@ -35,11 +35,8 @@ namespace Android.Runtime
 
         public static unsafe void CallVoidMethod(IntPtr jobject, IntPtr jmethod, JValue* parms) => Call(jobject, jmethod, parms);
 
-        private static unsafe object? Call(IntPtr jobject, IntPtr jmethod, JValue* parms)
-        {
-            var method = (Jvm.MethodId)Jvm.Target(jmethod)!;
-            return Jvm.Call(Jvm.Target(jobject)!, method.Name, method.Signature, Jvm.Arguments(method.Signature, i => parms[i].Value));
-        }
+        private static unsafe object? Call(IntPtr jobject, IntPtr jmethod, JValue* parms) =>
+            Call(jobject, jmethod, Jvm.Arguments(((Jvm.MethodId)Jvm.Target(jmethod)!).Signature, i => parms[i].Value));
 
         private static object? Call(IntPtr jobject, IntPtr jmethod, object?[] args)
         {

@@ -1,6 +1,5 @@
 // Stand-in for Android.Views.LayoutInflater (Mono.Android): builds views from the app's Resources/layout XML:
-// element names give the class (unknown ones become FrameLayout/View); id, text, visibility, enabled, checked,
-// max, progress, background and src are applied.
+// element names give the class; the id, text, visibility and background the layouts set are applied.
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -37,9 +36,8 @@ namespace Android.Views
 
         private View Create(XElement element)
         {
-            var tag = element.Name.LocalName.Split('.').Last();
-            var type = Type.GetType("Android.Widget." + tag) ?? Type.GetType("Android.Views." + tag)
-                       ?? (element.HasElements ? typeof(FrameLayout) : typeof(View));
+            var tag = element.Name.LocalName;
+            var type = Type.GetType("Android.Widget." + tag) ?? Type.GetType("Android.Views." + tag)!;
             var view = (View)Activator.CreateInstance(type, Context)!;
             Apply(view, element);
             if (view is ViewGroup group)
@@ -50,25 +48,15 @@ namespace Android.Views
         private static void Apply(View view, XElement e)
         {
             if (Attr(e, "id") is { } id) view.Id = Host.ResourceId("Id", Ref(id)!);
-            if (Attr(e, "visibility") is { } visibility) view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
-            if (Attr(e, "enabled") == "false") view.Enabled = false;
+            if (Attr(e, "visibility") == "gone") view.Visibility = ViewStates.Gone;
             if (Attr(e, "background") is { } background) view.Background = Drawable(background);
             if (view is TextView text && Attr(e, "text") is { } value)
                 text.Text = value.StartsWith("@string/") ? Content.Res.Resources.System.GetString(Host.ResourceId("String", Ref(value)!)) : Host.UnescapeResourceString(value);
-            if (view is CompoundButton button && Attr(e, "checked") == "true") button.Checked = true;
-            if (view is ImageView image && Attr(e, "src") is { } src) image.SetImageResource(Host.ResourceId("Drawable", Ref(src)!));
-            if (view is ProgressBar bar)
-            {
-                if (Attr(e, "max") is { } max) bar.Max = int.Parse(max);
-                if (Attr(e, "progress") is { } progress) bar.Progress = int.Parse(progress);
-            }
         }
 
-        /// <summary>"#colour" gives a ColorDrawable, "@drawable/x" whose XML is a &lt;shape&gt; a GradientDrawable.</summary>
+        /// <summary>"@drawable/x" whose XML is a &lt;shape&gt; gives a GradientDrawable.</summary>
         private static Drawable? Drawable(string value)
         {
-            if (value.StartsWith("#")) return new ColorDrawable(ParseColor(value));
-            if (!value.StartsWith("@drawable/")) return null;
             var shape = Load("drawable", Ref(value)!);
             if (shape.Name.LocalName != "shape") return null;
             var drawable = new GradientDrawable();
@@ -83,12 +71,7 @@ namespace Android.Views
         /// <summary>The name part of a reference such as "@+id/x" or "@layout/x".</summary>
         private static string? Ref(string? value) => value?.Substring(value.IndexOf('/') + 1);
 
-        /// <summary>#RGB, #ARGB, #RRGGBB or #AARRGGBB.</summary>
-        private static Color ParseColor(string value)
-        {
-            var hex = value.Substring(1);
-            if (hex.Length <= 4) hex = string.Concat(hex.Select(c => $"{c}{c}"));
-            return new Color(Convert.ToInt32(hex.Length == 6 ? "FF" + hex : hex, 16));
-        }
+        /// <summary>#RRGGBB or #AARRGGBB.</summary>
+        private static Color ParseColor(string value) => new(Convert.ToInt32(value.Length == 7 ? "FF" + value[1..] : value[1..], 16));
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for Android.Views.View, ViewGroup, ViewStates and IViewParent (Mono.Android): a plain view tree
+// Stand-in for Android.Views.View, ViewGroup and ViewStates (Mono.Android): a plain view tree
 // without drawing; clicks honour Enabled and visibility.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -11,23 +12,16 @@ namespace Android.Views
     public enum ViewStates
     {
         Visible = 0,
-        Invisible = 4,
         Gone = 8,
-    }
-
-    public partial interface IViewParent
-    {
     }
 
     public partial class View : Java.Lang.Object
     {
         public const int NoId = -1;
 
-        public View(Context? context) => Context = context;
+        internal ViewGroup? Parent;
 
-        public Context? Context { get; }
-
-        public IViewParent? Parent { get; internal set; }
+        public View(Context? context) { }
 
         public virtual int Id { get; set; } = NoId;
 
@@ -38,7 +32,7 @@ namespace Android.Views
         public Drawable? Background { get; set; }
 
         /// <summary>True when this view and all its ancestors are visible.</summary>
-        public bool IsShown => Visibility == ViewStates.Visible && (Parent is not View parent || parent.IsShown);
+        public bool IsShown => Visibility == ViewStates.Visible && Parent?.IsShown != false;
 
         public event EventHandler? Click;
 
@@ -56,14 +50,16 @@ namespace Android.Views
             else Background = new ColorDrawable(color);
         }
 
-        public View? FindViewById(int id) => FindViewTraversal(id);
+        public View? FindViewById(int id) => Descendants(this).FirstOrDefault(v => v.Id == id);
 
         public T? FindViewById<T>(int id) where T : View => (T?)FindViewById(id);
 
-        internal virtual View? FindViewTraversal(int id) => Id == id ? this : null;
+        /// <summary>The view and every view under it, depth first; none for null.</summary>
+        internal static IEnumerable<View> Descendants(View? view) =>
+            view == null ? [] : new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : []);
     }
 
-    public abstract partial class ViewGroup : View, IViewParent
+    public abstract partial class ViewGroup : View
     {
         private readonly List<View> _children = new();
 
@@ -85,14 +81,6 @@ namespace Android.Views
         {
             foreach (var child in _children) child.Parent = null;
             _children.Clear();
-        }
-
-        internal override View? FindViewTraversal(int id)
-        {
-            if (Id == id) return this;
-            foreach (var child in _children)
-                if (child.FindViewTraversal(id) is { } found) return found;
-            return null;
         }
     }
 }

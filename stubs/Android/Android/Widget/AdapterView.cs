@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget adapters and adapter views (Mono.Android): IAdapter, IListAdapter, BaseAdapter,
+// Stand-in for Android.Widget adapters and adapter views (Mono.Android): IListAdapter, BaseAdapter,
 // AdapterView, AbsListView, GridView and ListView. A list view builds one child per adapter item at once
 // (no scrolling), handing each position its previous view back for recycling.
 using System;
@@ -8,19 +8,15 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public partial interface IAdapter
+    /// <summary>The members of IListAdapter and its base IAdapter that the host calls.</summary>
+    public partial interface IListAdapter
     {
         int Count { get; }
-
-        Java.Lang.Object? GetItem(int position);
 
         long GetItemId(int position);
 
         View? GetView(int position, View? convertView, ViewGroup? parent);
-    }
 
-    public partial interface IListAdapter : IAdapter
-    {
         bool IsEnabled(int position);
     }
 
@@ -49,24 +45,15 @@ namespace Android.Widget
 
         public virtual bool PerformItemClick(View? view, int position, long id)
         {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this, view, position, id));
+            ItemClick?.Invoke(this, new ItemClickEventArgs(position));
             return ItemClick != null;
         }
 
         public partial class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View? view, int position, long id)
-            {
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
-            }
+            public ItemClickEventArgs(int position) => Position = position;
 
-            public AdapterView Parent { get; }
-            public View? View { get; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 

@@ -21,13 +21,7 @@ namespace Android.Widget
 
         private readonly List<Action<View, Context, ViewGroup?>> _actions = new();
 
-        public RemoteViews(string? packageName, int layoutId)
-        {
-            Package = packageName;
-            LayoutId = layoutId;
-        }
-
-        public string? Package { get; }
+        public RemoteViews(string? packageName, int layoutId) => LayoutId = layoutId;
 
         public int LayoutId { get; }
 
@@ -99,7 +93,6 @@ namespace Android.Widget
                 var result = new List<RemoteViews?>();
                 for (var i = 0; i < factory.Count; i++) result.Add(factory.GetViewAt(i));
                 factory.OnDestroy();
-                service.OnDestroy();
                 return result;
             }).GetAwaiter().GetResult();
             list.RemoveAllViews();
@@ -130,13 +123,10 @@ namespace Android.Widget
     {
         public abstract IRemoteViewsFactory? OnGetViewFactory(Intent? intent);
 
+        /// <summary>The members the widget host calls.</summary>
         public partial interface IRemoteViewsFactory
         {
             int Count { get; }
-            bool HasStableIds { get; }
-            RemoteViews? LoadingView { get; }
-            int ViewTypeCount { get; }
-            long GetItemId(int position);
             RemoteViews? GetViewAt(int position);
             void OnCreate();
             void OnDataSetChanged();

@@ -14,8 +14,6 @@ namespace Android.Widget
 
         public string? Text { get; set; } = "";
 
-        public int CurrentTextColor => TextColor ?? Color.Black;
-
         public void SetTextColor(Color color) => TextColor = color;
     }
 
@@ -49,13 +47,11 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs>? CheckedChange;
 
-        public virtual void Toggle() => Checked = !Checked;
-
         /// <summary>A tap toggles the box first, then raises Click.</summary>
         public override bool PerformClick()
         {
             if (!Enabled || !IsShown) return false;
-            Toggle();
+            Checked = !Checked;
             return base.PerformClick();
         }
 

@@ -46,7 +46,7 @@ namespace Java.Interop
         {
             _jniPeerTypeName = jniPeerTypeName;
             ManagedPeerType = managedPeerType;
-            InstanceMethods = new JniInstanceMethods(this);
+            InstanceMethods = new JniInstanceMethods();
             StaticMethods = new JniStaticMethods(this);
             StaticFields = new JniStaticFields(this);
         }
@@ -68,10 +68,6 @@ namespace Java.Interop
 
         public sealed partial class JniInstanceMethods
         {
-            private readonly JniPeerMembers _members;
-
-            internal JniInstanceMethods(JniPeerMembers members) => _members = members;
-
             /// <summary>Makes the Java object of the declaring type's Java class with the constructor's arguments.</summary>
             public unsafe JniObjectReference StartCreateInstance(string constructorSignature, Type declaringType, JniArgumentValue* parameters) =>
                 new(Jvm.NewRef(Jvm.New(Jvm.JavaClassName(declaringType), Jvm.Arguments(constructorSignature, i => parameters[i].Value))));

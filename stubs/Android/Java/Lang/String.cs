@@ -1,10 +1,6 @@
-// Stand-in for Java.Lang.String and ICharSequence (Mono.Android): a managed string in a Java peer.
+// Stand-in for Java.Lang.String (Mono.Android): a managed string in a Java peer.
 namespace Java.Lang
 {
-    public partial interface ICharSequence
-    {
-    }
-
     public sealed partial class String : Object, ICharSequence
     {
         private readonly string _value;

@@ -4,22 +4,16 @@ namespace Java.Lang
 {
     public partial class Throwable : global::System.Exception
     {
-        public Throwable() { }
-
         public Throwable(string? message) : base(message) { }
     }
 
     public partial class Exception : Throwable
     {
-        public Exception() { }
-
         public Exception(string? message) : base(message) { }
     }
 
     public partial class RuntimeException : Exception
     {
-        public RuntimeException() { }
-
         public RuntimeException(string? message) : base(message) { }
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for the Java colour-picker library behind the 004 binding: com.syvizo.android.colorpicker.ColorPickerDialog
-// and its Builder, reached through the stand-in JNI runtime by the binding's member ids. Shown, the dialog offers
-// the colour as hex in a text field (id name "color_picker_hex": the app's Resource.Id of that name when the app
-// declares it, as a library's ids merge into the app's, else HexViewId) and the presets as a choice list;
-// "Select" reports the typed or chosen colour to the listener, and any button reports the dismissal.
+// and its Builder (the members the app calls), reached through the stand-in JNI runtime by the binding's member ids.
+// Shown, the dialog offers the colour as hex in a text field (id color_picker_hex, the library's id merged into the
+// app's ids) and the presets as a choice list; "Select" reports the typed or chosen colour to the listener, and any
+// button reports the dismissal.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -15,9 +15,6 @@ namespace Android.StandIn.ColorPicker
     [JavaClass("com/syvizo/android/colorpicker/ColorPickerDialog")]
     public partial class ColorPickerDialog : IJavaDialogFragment
     {
-        public const int HexViewId = 0x7e0a0001;
-        public const string HexViewIdName = "color_picker_hex";
-
         private const int TYPE_CUSTOM = 0, TYPE_PRESETS = 1;
 
         /// <summary>The Material Design palette's 500 shades.</summary>
@@ -27,9 +24,9 @@ namespace Android.StandIn.ColorPicker
             0xFF8BC34A, 0xFFCDDC39, 0xFFFFEB3B, 0xFFFFC107, 0xFFFF9800, 0xFFFF5722, 0xFF795548, 0xFF607D8B, 0xFF9E9E9E,
         }.Select(c => unchecked((int)c)).ToArray();
 
-        private int _color = unchecked((int)0xFF000000), _dialogType = TYPE_PRESETS, _dialogId, _dialogTitle, _selectedButtonText, _customButtonText, _presetsButtonText;
+        private int _color = unchecked((int)0xFF000000), _dialogType = TYPE_PRESETS;
         private int[] _presets = MATERIAL_COLORS;
-        private bool _showAlphaSlider, _allowCustom = true, _allowPresets = true;
+        private bool _showAlphaSlider, _allowCustom = true;
         private object? _listener;
 
         public static Builder newBuilder() => new();
@@ -38,29 +35,26 @@ namespace Android.StandIn.ColorPicker
 
         public Dialog onCreateDialog(Context context)
         {
-            var hex = new EditText(context) { Id = Host.ResourceId("Id", HexViewIdName) is var id and not 0 ? id : HexViewId, Text = Hex(_color) };
+            var hex = new EditText(context) { Id = Host.ResourceId("Id", "color_picker_hex"), Text = Hex(_color) };
             var builder = new AlertDialog.Builder(context);
-            if (_dialogTitle != 0) builder.SetTitle(_dialogTitle);
-            else builder.SetTitle("Select a color");
-            if (_allowPresets || _dialogType == TYPE_PRESETS)
-                builder.SetSingleChoiceItems(_presets.Select(Hex).ToArray(), Array.IndexOf(_presets, _color), (_, e) => hex.Text = Hex(_presets[e.Which]));
+            builder.SetTitle("Select a color");
+            builder.SetSingleChoiceItems(_presets.Select(Hex).ToArray(), Array.IndexOf(_presets, _color), (_, e) => hex.Text = Hex(_presets[e.Which]));
             if (_allowCustom || _dialogType == TYPE_CUSTOM)
                 builder.SetView(hex);
             EventHandler<DialogClickEventArgs> select = (_, _) =>
             {
                 if (_listener != null && TryParse(hex.Text, out var color))
-                    Jvm.Call(_listener, "onColorSelected", "(II)V", _dialogId, _showAlphaSlider ? color : color | unchecked((int)0xFF000000));
+                    Jvm.Call(_listener, "onColorSelected", "(II)V", 0, _showAlphaSlider ? color : color | unchecked((int)0xFF000000));
                 Dismissed();
             };
-            if (_selectedButtonText != 0) builder.SetPositiveButton(_selectedButtonText, select);
-            else builder.SetPositiveButton("Select", select);
+            builder.SetPositiveButton("Select", select);
             builder.SetNegativeButton("Cancel", (_, _) => Dismissed());
             return builder.Create()!;
         }
 
         private void Dismissed()
         {
-            if (_listener != null) Jvm.Call(_listener, "onDialogDismissed", "(I)V", _dialogId);
+            if (_listener != null) Jvm.Call(_listener, "onDialogDismissed", "(I)V", 0);
         }
 
         /// <summary>#AARRGGBB with the alpha slider, #RRGGBB without.</summary>
@@ -87,18 +81,6 @@ namespace Android.StandIn.ColorPicker
             public Builder setShowAlphaSlider(bool showAlphaSlider) { _values._showAlphaSlider = showAlphaSlider; return this; }
 
             public Builder setAllowCustom(bool allowCustom) { _values._allowCustom = allowCustom; return this; }
-
-            public Builder setAllowPresets(bool allowPresets) { _values._allowPresets = allowPresets; return this; }
-
-            public Builder setDialogId(int dialogId) { _values._dialogId = dialogId; return this; }
-
-            public Builder setDialogTitle(int dialogTitle) { _values._dialogTitle = dialogTitle; return this; }
-
-            public Builder setSelectedButtonText(int selectedButtonText) { _values._selectedButtonText = selectedButtonText; return this; }
-
-            public Builder setCustomButtonText(int customButtonText) { _values._customButtonText = customButtonText; return this; }
-
-            public Builder setPresetsButtonText(int presetsButtonText) { _values._presetsButtonText = presetsButtonText; return this; }
 
             /// <summary>A new dialog carrying the values set so far.</summary>
             public ColorPickerDialog create() => (ColorPickerDialog)_values.MemberwiseClone();

@@ -12,8 +12,6 @@ namespace Android.StandIn.ColorPicker
 
         public ColorPreference(object? context, object? attrs) : base(context) { }
 
-        public ColorPreference(object? context, object? attrs, int defStyle) : base(context) { }
-
         public string getFragmentTag() => "color_" + getKey();
 
         public int[] getPresets() => _presets;
@@ -22,13 +20,11 @@ namespace Android.StandIn.ColorPicker
 
         public void setOnShowDialogListener(object? listener) => _onShowDialogListener = listener;
 
-        public void saveValue(int color)
+        public void onColorSelected(int dialogId, int color)
         {
             _color = color;
             persistInt(color);
         }
-
-        public void onColorSelected(int dialogId, int color) => saveValue(color);
 
         public void onDialogDismissed(int dialogId) { }
 

@@ -10,19 +10,11 @@ namespace Android.App.Job
 {
     public enum NetworkType
     {
-        None = 0,
-        Any = 1,
-        Unmetered = 2,
         NotRoaming = 3,
-        Cellular = 4,
     }
 
     public sealed partial class JobParameters : Java.Lang.Object
     {
-        internal JobParameters(int jobId) => JobId = jobId;
-
-        public int JobId { get; }
-
         internal TaskCompletionSource<bool> Finished { get; } = new(TaskCreationOptions.RunContinuationsAsynchronously);
     }
 
@@ -42,25 +34,17 @@ namespace Android.App.Job
             Id = builder.JobId;
             Service = builder.Component;
             IntervalMillis = builder.Interval;
-            IsPeriodic = builder.Interval > 0;
-            NetworkType = builder.Network;
-            IsPersisted = builder.Persisted;
         }
 
         public int Id { get; }
         public ComponentName Service { get; }
         public long IntervalMillis { get; }
-        public bool IsPeriodic { get; }
-        public NetworkType NetworkType { get; }
-        public bool IsPersisted { get; }
 
         public partial class Builder : Java.Lang.Object
         {
             internal int JobId;
             internal ComponentName Component;
             internal long Interval;
-            internal NetworkType Network;
-            internal bool Persisted;
 
             public Builder(int jobId, ComponentName jobService)
             {
@@ -69,8 +53,9 @@ namespace Android.App.Job
             }
 
             public Builder? SetPeriodic(long intervalMillis) { Interval = intervalMillis; return this; }
-            public Builder? SetRequiredNetworkType(NetworkType networkType) { Network = networkType; return this; }
-            public Builder? SetPersisted(bool isPersisted) { Persisted = isPersisted; return this; }
+            // Accepted, not enforced: a job runs only when asked (RunJobAsync).
+            public Builder? SetRequiredNetworkType(NetworkType networkType) => this;
+            public Builder? SetPersisted(bool isPersisted) => this;
             public JobInfo? Build() => new(this);
         }
     }
@@ -105,7 +90,7 @@ namespace Android.App.Job
                        ?? throw new InvalidOperationException($"No service class {job.Service.ClassName}");
             var service = (JobService)Activator.CreateInstance(type)!;
             service.OnCreate();
-            var parameters = new JobParameters(jobId);
+            var parameters = new JobParameters();
             if (!service.OnStartJob(parameters)) return true;
             return await Task.WhenAny(parameters.Finished.Task, Task.Delay(timeout)) == parameters.Finished.Task;
         }

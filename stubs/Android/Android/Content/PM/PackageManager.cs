@@ -16,10 +16,6 @@ namespace Android.Content.PM
     public partial class PackageInfo : Java.Lang.Object
     {
         public long FirstInstallTime { get; set; }
-
-        public string? PackageName { get; set; }
-
-        public string? VersionName { get; set; }
     }
 
     public partial class PackageManager : Java.Lang.Object
@@ -30,7 +26,7 @@ namespace Android.Content.PM
 
         /// <summary>The app is the only package on the stand-in device.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
-            new() { PackageName = packageName, VersionName = StandIn.Host.VersionName, FirstInstallTime = StandIn.Host.FirstInstallTime };
+            new() { FirstInstallTime = StandIn.Host.FirstInstallTime };
 
         public sealed partial class PackageInfoFlags : Java.Lang.Object
         {

@@ -1,7 +1,6 @@
 // Stand-in for Android.Content.Res.Resources and Resources.Theme (Mono.Android): strings and plurals read from the
 // app's Resources/values/*.xml.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -29,18 +28,14 @@ namespace Android.Content.Res
                 : formatArgs[m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++]?.ToString() ?? "null");
         }
 
-        public Theme NewTheme() => new();
-
         /// <summary>The &lt;string&gt;/&lt;plurals&gt; element named by the id, from Resources/values/*.xml.</summary>
         private static XElement Value(string kind, int id)
         {
             lock (Lock)
-                _values ??= Directory.Exists(Path.Combine(Host.ResourcesDirectory, "values"))
-                    ? Directory.EnumerateFiles(Path.Combine(Host.ResourcesDirectory, "values"), "*.xml")
-                        .SelectMany(f => XDocument.Load(f).Root!.Elements())
-                        .GroupBy(e => e.Name.LocalName + "/" + (string?)e.Attribute("name"))
-                        .ToDictionary(g => g.Key, g => g.First())
-                    : new();
+                _values ??= Host.ResourceFiles("values")
+                    .SelectMany(f => XDocument.Load(f).Root!.Elements())
+                    .GroupBy(e => e.Name.LocalName + "/" + (string?)e.Attribute("name"))
+                    .ToDictionary(g => g.Key, g => g.First());
             var name = Host.ResourceName(kind, id);
             return name != null && _values.TryGetValue(kind.ToLowerInvariant() + "/" + name, out var element)
                 ? element

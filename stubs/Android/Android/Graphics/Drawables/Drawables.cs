@@ -10,10 +10,10 @@ namespace Android.Graphics.Drawables
 
         public void SetBounds(int left, int top, int right, int bottom) => (Left, Top, Right, Bottom) = (left, top, right, bottom);
 
-        public abstract void Draw(Canvas canvas);
+        public virtual void Draw(Canvas canvas) => canvas.Record($"rect {Left},{Top},{Right},{Bottom} {Describe()}");
 
         /// <summary>Stand-in only: the drawable's colours for printing, e.g. "fill #FFFFFFFF stroke 2 #FF000000".</summary>
-        internal virtual string Describe() => GetType().Name;
+        internal abstract string Describe();
     }
 
     public partial class ColorDrawable : Drawable
@@ -21,8 +21,6 @@ namespace Android.Graphics.Drawables
         public ColorDrawable(Color color) => Color = color;
 
         public virtual Color Color { get; set; }
-
-        public override void Draw(Canvas canvas) => canvas.Record($"rect {Left},{Top},{Right},{Bottom} {Describe()}");
 
         internal override string Describe() => Color.Hex;
     }
@@ -36,8 +34,6 @@ namespace Android.Graphics.Drawables
         public virtual void SetColor(int argb) => Fill = new Color(argb);
 
         public virtual void SetStroke(int width, Color color) => (StrokeWidth, Stroke) = (width, color);
-
-        public override void Draw(Canvas canvas) => canvas.Record($"rect {Left},{Top},{Right},{Bottom} {Describe()}");
 
         internal override string Describe() => $"{(Fill is { } f ? "fill " + f.Hex : "")}{(Stroke is { } s ? $" stroke {StrokeWidth} {s.Hex}" : "")}".Trim();
     }

@@ -1,5 +1,5 @@
 // Stand-in for AndroidX.Fragment.App (Xamarin.AndroidX.Fragment): FragmentActivity with its
-// SupportFragmentManager, Fragment, DialogFragment and FragmentTransaction. A committed transaction
+// SupportFragmentManager, Fragment, DialogFragment and FragmentTransaction. A committed replacement
 // attaches the fragment, inflates its view into the container and resumes it with the activity.
 using System;
 using System.Collections.Generic;
@@ -42,8 +42,6 @@ namespace AndroidX.Fragment.App
 
         public Android.Content.Res.Resources Resources => RequireContext().Resources!;
 
-        public string? Tag { get; internal set; }
-
         public Context RequireContext() => Context ?? throw new InvalidOperationException($"Fragment {this} not attached to a context.");
 
         public virtual void OnAttach(Context context) { }
@@ -61,18 +59,14 @@ namespace AndroidX.Fragment.App
     {
         public DialogFragment() { }
 
-        public Dialog? Dialog { get; private set; }
-
         /// <summary>Attaches to the manager's activity, creates the dialog and shows it.</summary>
         public virtual void Show(FragmentManager manager, string? tag)
         {
             if (manager.IsDestroyed) throw new InvalidOperationException("FragmentManager has been destroyed");
             Activity = manager.Activity;
-            Tag = tag;
             manager.Fragments.Add(this);
             OnAttach(manager.Activity);
-            Dialog = OnCreateDialog(null);
-            Dialog.Show();
+            OnCreateDialog(null).Show();
         }
 
         public virtual Dialog OnCreateDialog(Bundle? savedInstanceState)
@@ -84,12 +78,6 @@ namespace AndroidX.Fragment.App
 
         /// <summary>Lets a binding supply the dialog of its Java peer (see the 004 colour picker).</summary>
         partial void CreatePeerDialog(ref Dialog? dialog);
-
-        public virtual void Dismiss()
-        {
-            Dialog?.Dismiss();
-            Activity?.SupportFragmentManager.Fragments.Remove(this);
-        }
     }
 
     public partial class FragmentManager : Java.Lang.Object
@@ -108,21 +96,13 @@ namespace AndroidX.Fragment.App
     public partial class FragmentTransaction : Java.Lang.Object
     {
         private readonly FragmentManager _manager;
-        private readonly List<(int ContainerId, Fragment Fragment, string? Tag, bool Replace)> _ops = new();
+        private readonly List<(int ContainerId, Fragment Fragment)> _replacements = new();
 
         internal FragmentTransaction(FragmentManager manager) => _manager = manager;
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string? tag)
-        {
-            _ops.Add((containerViewId, fragment, tag, false));
-            return this;
-        }
-
         public FragmentTransaction Replace(int containerViewId, Fragment fragment)
         {
-            _ops.Add((containerViewId, fragment, null, true));
+            _replacements.Add((containerViewId, fragment));
             return this;
         }
 
@@ -133,26 +113,20 @@ namespace AndroidX.Fragment.App
             return 0;
         }
 
-        public int CommitAllowingStateLoss() => Commit();
-
         public void CommitNow()
         {
             var activity = _manager.Activity;
-            foreach (var (containerId, fragment, tag, replace) in _ops)
+            foreach (var (containerId, fragment) in _replacements)
             {
                 var container = activity.FindViewById(containerId) as ViewGroup
                                 ?? throw new ArgumentException($"No view found for id {containerId} for fragment {fragment}");
-                if (replace)
+                foreach (var old in _manager.Fragments.Where(f => f.ContainerId == containerId).ToList())
                 {
-                    foreach (var old in _manager.Fragments.Where(f => f.ContainerId == containerId).ToList())
-                    {
-                        if (activity.Resumed) old.OnPause();
-                        _manager.Fragments.Remove(old);
-                    }
-                    container.RemoveAllViews();
+                    if (activity.Resumed) old.OnPause();
+                    _manager.Fragments.Remove(old);
                 }
+                container.RemoveAllViews();
                 fragment.Activity = activity;
-                fragment.Tag = tag;
                 fragment.ContainerId = containerId;
                 _manager.Fragments.Add(fragment);
                 fragment.OnAttach(activity);
