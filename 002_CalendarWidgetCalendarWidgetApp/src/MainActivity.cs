@@ -211,12 +211,13 @@ namespace CalendarWidget.CalendarWidgetApp
 
         private async Task AllowRequiredPermissionsContainer_Click()
         {
-            // SetupComponents runs again after the request so the permissions container is hidden
-            // once nothing is missing. Each rerun adds one more handler to every Click event, so a
-            // later tap can run the same action more than once.
+            // After the request the permissions container is hidden once nothing is missing.
             await RequestRequiredPermissions();
 
-            await SetupComponents();
+            if (!GetMissingPermissions().Any())
+            {
+                AllowRequiredPermissionsContainer!.Visibility = ViewStates.Gone;
+            }
         }
 
         private static void TaskSchedulerOnUnobservedTaskException(object? sender, UnobservedTaskExceptionEventArgs unobservedTaskExceptionEventArgs)

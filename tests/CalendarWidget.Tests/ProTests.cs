@@ -63,6 +63,9 @@ namespace CalendarWidget.Tests
             preference.ShowDialog += (_, e) => shown = e;
             Host.RunOnMain(() => JavaPreference.Click(preference));
             Assert.Equal(unchecked((int)0xFF445566), shown?.CurrentColor);
+
+            new ColorPreference(Host.TopActivity, null, 0) { Key = "j27_colour" }.SaveValue(unchecked((int)0xFF778899));
+            Assert.Equal(unchecked((int)0xFF778899), JavaPreference.PersistedInt("j27_colour"));
             Home();
         }
 
@@ -142,6 +145,10 @@ namespace CalendarWidget.Tests
                 Assert.Contains("BuyProVersionContainer TextView \"Buy the Pro version\" gone", screen);
                 Assert.Contains("BuyMuffinContainer TextView \"Buy me a muffin\"\n", screen);
                 Assert.Contains(NotBought, Run("tap BuyMuffinContainer"));
+
+                Run("tap ConsumeProVersionContainer");
+                Assert.False(PurchasedProducts.HasPro);
+                Assert.Contains("BuyProVersionContainer TextView \"Buy the Pro version\"\n", Run("screen"));
             });
         }
 

@@ -143,6 +143,7 @@ namespace CalendarWidget.Tests
                 var screen = Run("permission READ_CALENDAR deny");
                 Assert.Equal("android.settings.APPLICATION_DETAILS_SETTINGS package:com.belmevo.calendarwidgetapp\n", Run("started"));
                 Assert.False(Gone(screen, "AllowRequiredPermissionsContainer"));
+                Assert.Single(Regex.Matches(Run("tap ApplicationIdContainer"), "toast "));
 
                 // The widget's "no access" mark asks again; granted, the widget is redrawn without it.
                 Assert.Contains("[RequestAccessActivity]", Run($"widget-tap {id} WeatherImageView"));

@@ -50,6 +50,10 @@ namespace CalendarWidget.Tests
             Assert.Equal(7 * 8, cells.Count);
             Assert.Equal(new[] { "#", DayName(DayOfWeek.Monday), DayName(DayOfWeek.Tuesday) }, cells.Take(3).Select(c => c.Text));
             Assert.Equal(new[] { ISOWeek.GetWeekOfYear(monday.AddDays(14)).ToString(), monday.AddDays(14).Day.ToString() }, cells.Skip(3 * 8).Take(2).Select(c => c.Text));
+
+            // January 2026's first week (Monday 29 December 2025 to Sunday 4 January) is week 1.
+            Run(Enumerable.Repeat($"widget-tap {id} PreviousMonthImageView", (today.Year - 2026) * 12 + today.Month - 1).ToArray());
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, Cells(Widget(id)).Where((_, i) => i % 8 == 0).Skip(1).Select(c => c.Text));
         }
 
         [Fact]

@@ -37,9 +37,9 @@ namespace CalendarWidget.CalendarWidgetApp.Models
                 if (IsWeekNumber)
                 {
                     // A week belongs to the year that holds at least four of its days, and weeks
-                    // start on _firstDayOfWeek.
+                    // start on _firstDayOfWeek; that year is the year of the week's fourth day.
                     var weekOfYear = CurrentUiCulture.Calendar.GetWeekOfYear(
-                        Date.Date,
+                        Date.Date.AddDays(3),
                         CalendarWeekRule.FirstFourDayWeek,
                         _firstDayOfWeek);
                     return $"{weekOfYear}";

@@ -12,6 +12,8 @@ namespace Android.StandIn.ColorPicker
 
         public ColorPreference(object? context, object? attrs) : base(context) { }
 
+        public ColorPreference(object? context, object? attrs, int defStyle) : this(context, attrs) { }
+
         public string getFragmentTag() => "color_" + getKey();
 
         public int[] getPresets() => _presets;
@@ -20,11 +22,13 @@ namespace Android.StandIn.ColorPicker
 
         public void setOnShowDialogListener(object? listener) => _onShowDialogListener = listener;
 
-        public void onColorSelected(int dialogId, int color)
+        public void saveValue(int color)
         {
             _color = color;
             persistInt(color);
         }
+
+        public void onColorSelected(int dialogId, int color) => saveValue(color);
 
         public void onDialogDismissed(int dialogId) { }
 
