@@ -66,9 +66,11 @@ namespace CalendarWidget.CalendarWidgetApp
 
             Title = Resources?.GetString(Resource.String.MainActivityTitle);
 
-            // Handlers are attached in OnCreate, so each time the activity is recreated another
-            // pair is added and one error can be logged once per attachment.
+            // Handlers are removed before they are attached, so a recreated activity keeps one pair
+            // and each error is logged once.
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
+            TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
             TaskScheduler.UnobservedTaskException += TaskSchedulerOnUnobservedTaskException;
 
             Platform.Init(this, savedInstanceState);

@@ -204,6 +204,11 @@ namespace CalendarWidget.Tests
             Assert.Contains("theme_title TextView \"Brown\"\n        bottum_ribbon_box TextView \"PRO\"\n", screen);
             // A locked pro theme cannot be selected.
             Assert.Contains("apply_theme_btn Button \"Apply\" disabled", Run("item theme_selector_grid 2"));
+            // A grid that scrolls hands a cell back for another theme; it then shows that theme.
+            var grid = Host.TopActivity!.FindViewById<Android.Widget.GridView>(CalendarWidgetApp.Resource.Id.theme_selector_grid)!;
+            var cell = grid.Adapter!.GetView(2, grid.GetChildAt(0), grid)!;
+            Assert.Equal("Brown", cell.FindViewById<Android.Widget.TextView>(CalendarWidgetApp.Resource.Id.theme_title)!.Text);
+            Assert.Equal(Android.Views.ViewStates.Visible, cell.FindViewById<Android.Widget.TextView>(CalendarWidgetApp.Resource.Id.bottum_ribbon_box)!.Visibility);
 
             Assert.Contains("apply_theme_btn Button \"Apply\"\n", Run("item theme_selector_grid 1"));
             Run("seek theme_transparency 50");

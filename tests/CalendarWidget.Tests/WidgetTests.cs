@@ -231,6 +231,11 @@ namespace CalendarWidget.Tests
             Tap(id, "NextMonthImageView");
             Run($"broadcast {Android.Appwidget.AppWidgetManager.ActionAppwidgetOptionsChanged} {id}");
             Assert.Contains(Title(0), Widget(id));
+
+            // A broadcast without an action is logged and handled; the receiver does not crash.
+            var crashes = Android.Util.Log.Lines.Count(l => l.Contains("FATAL EXCEPTION"));
+            Host.RunOnMain(() => new CalendarWidgetApp.Calendar.CalendarWidget().OnReceive(Android.App.Application.Context, new Android.Content.Intent(Android.App.Application.Context, typeof(CalendarWidgetApp.Calendar.CalendarWidget))));
+            Assert.Equal(crashes, Android.Util.Log.Lines.Count(l => l.Contains("FATAL EXCEPTION")));
         }
 
         [Fact]

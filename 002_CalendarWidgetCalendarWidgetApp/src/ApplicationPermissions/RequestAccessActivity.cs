@@ -27,7 +27,8 @@ internal class RequestAccessActivity : BaseAppCompatActivity<RequestAccessActivi
         base.OnCreate(savedInstanceState);
         Platform.Init(this, savedInstanceState);
 
-        _appWidgetId = Intent?.Extras?.GetInt(IntentExtraKeys.AppWidgetId);
+        // A missing widget id reads as 0, the invalid id, and leaves no widget to refresh.
+        _appWidgetId = Intent?.Extras?.GetInt(IntentExtraKeys.AppWidgetId) is int appWidgetId and not AppWidgetManager.InvalidAppwidgetId ? appWidgetId : null;
         var permissionIntegers = Intent?.Extras?.GetIntArray(IntentExtraKeys.Permissions);
         // With no permissions passed, the activity closes at once and still refreshes the widget.
         if (permissionIntegers?.Any() == true)

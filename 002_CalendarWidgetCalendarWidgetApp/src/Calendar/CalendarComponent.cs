@@ -281,6 +281,9 @@ public class CalendarComponent<T> where T : BroadcastReceiver
             {
                 LocationService.RegisterLocationUpdates<T>(_broadcastReceiverType!, context, _appWidgetId, _logger);
             }
+
+            MoveToCurrentDate();
+            handled = true;
         }
         else if (intent.Action == LocationService.LocationUpdatedIntent.Action)
         {
@@ -294,7 +297,7 @@ public class CalendarComponent<T> where T : BroadcastReceiver
         }
         else if (intent.Action.StartsWith(DayClickAction, StringComparison.InvariantCultureIgnoreCase))
         {
-            var date = DateTimeOffset.Parse(intent.GetStringExtra(Intents.IntentExtraKeys.Date)!);
+            var date = DateTimeOffset.Parse(intent.GetStringExtra(Intents.IntentExtraKeys.Date)!, CultureInfo.InvariantCulture);
             ShowCalendarDay(context, date);
         }
         else if (intent.Action == ConfigurationAction)

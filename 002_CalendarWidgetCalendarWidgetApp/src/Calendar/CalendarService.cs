@@ -50,7 +50,7 @@ internal static class CalendarService
         var projection = new[] { CalendarContract.Calendars.InterfaceConsts.Id, CalendarContract.Calendars.InterfaceConsts.CalendarDisplayName, CalendarContract.Calendars.InterfaceConsts.AccountName, CalendarContract.Calendars.InterfaceConsts.CalendarColor };
         // Column indexes read below follow this projection order; reordering it breaks the GetLong
         // and GetString calls.
-        var cursor = resolver.Query(uri, projection, null, null, null);
+        using var cursor = resolver.Query(uri, projection, null, null, null);
 
         if (cursor == null || cursor.Count == 0)
         {
@@ -134,7 +134,7 @@ internal static class CalendarService
 
         try
         {
-            var cursor = resolver.Query(builtUri, projection, selection, null, $"{CalendarContract.Instances.Begin} ASC, {CalendarContract.Instances.InterfaceConsts.End} ASC");
+            using var cursor = resolver.Query(builtUri, projection, selection, null, $"{CalendarContract.Instances.Begin} ASC, {CalendarContract.Instances.InterfaceConsts.End} ASC");
             if (cursor == null || cursor.Count == 0)
             {
                 return list;
@@ -201,7 +201,7 @@ internal static class CalendarService
         var selection = $"{CalendarContract.Attendees.InterfaceConsts.EventId} = ?";
         var selectionArgs = new[] { eventId.ToString() };
 
-        var cursor = resolver.Query(CalendarContract.Attendees.ContentUri, projection, selection, selectionArgs, null);
+        using var cursor = resolver.Query(CalendarContract.Attendees.ContentUri, projection, selection, selectionArgs, null);
 
         if (cursor == null || cursor.Count == 0)
         {
@@ -269,8 +269,8 @@ internal static class CalendarService
         var builtUri = uriBuilder.Build();
 
         // LIMIT is appended to the sort order so each query returns a single row.
-        var beginCursor = resolver.Query(builtUri, projection, beginSelection, null, "dtstart ASC LIMIT 1");
-        var endCursor = resolver.Query(builtUri, projection, endSelection, null, "dtend ASC LIMIT 1");
+        using var beginCursor = resolver.Query(builtUri, projection, beginSelection, null, $"{CalendarContract.Instances.Begin} ASC LIMIT 1");
+        using var endCursor = resolver.Query(builtUri, projection, endSelection, null, $"{CalendarContract.Instances.InterfaceConsts.End} ASC LIMIT 1");
 
         DateTimeOffset? nextDateTime = null;
 

@@ -129,11 +129,12 @@ public class SunGridBuilder
         }
 
         // Clamping to GridSize - 1 keeps a relative value of exactly 1.0 inside the grid
-        // (floor(21) = 21 becomes 20). Negative or NaN relative values are not clamped.
+        // (floor(21) = 21 becomes 20). y is also kept at 0 or above, as the sun counts as up just
+        // below the horizon; negative or NaN x values are not clamped.
         int x = Math.Min((int)Math.Floor(xRelative.Value * GridSize), GridSize - 1);
         // The flip puts a high sun near the top row. For example, an altitude ratio of 0.9 gives
         // floor(18.9) = 18, so the row is 20 - 18 = 2.
-        int y = GridSize - 1 - Math.Min((int)Math.Floor(yRelative.Value * GridSize), GridSize - 1);
+        int y = GridSize - 1 - Math.Clamp((int)Math.Floor(yRelative.Value * GridSize), 0, GridSize - 1);
 
         _logger.LogInfo($"At Time {datetime:s} Sun position ({x},{y}) relative ({xRelative},{yRelative})");
 

@@ -34,8 +34,7 @@ namespace CalendarWidget.CalendarWidgetApp.Themes
 
             var theme = _themes[position];
 
-            // Recycled views keep the title, image and pro ribbon from first inflation; only the
-            // background is refreshed. This relies on each position getting its own view back.
+            // A recycled view may have shown another theme, so every part is set again.
             var view = convertView ?? layoutInflater.Inflate(Resource.Layout.theme_selector_grid_view, null);
             // Light gray marks the selected theme; every other theme is transparent.
             view.Background =
@@ -43,17 +42,14 @@ namespace CalendarWidget.CalendarWidgetApp.Themes
 
             var needsPro = NeedPro(position);
 
-            if (convertView is null)
-            {
-                var overlayForPro = view.FindViewById<TextView>(Resource.Id.bottum_ribbon_box);
-                overlayForPro.Visibility = needsPro.ToVisibility();
+            var overlayForPro = view.FindViewById<TextView>(Resource.Id.bottum_ribbon_box);
+            overlayForPro.Visibility = needsPro.ToVisibility();
 
-                var titleTextView = view.FindViewById<TextView>(Resource.Id.theme_title);
-                titleTextView.Text = theme.Title;
+            var titleTextView = view.FindViewById<TextView>(Resource.Id.theme_title);
+            titleTextView.Text = theme.Title;
 
-                var imageView = view.FindViewById<ImageView>(Resource.Id.theme_image);
-                imageView.SetImageResource(theme.ImageDrawableId);
-            }
+            var imageView = view.FindViewById<ImageView>(Resource.Id.theme_image);
+            imageView.SetImageResource(theme.ImageDrawableId);
 
             return view;
         }

@@ -73,13 +73,17 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
     {
         var tracingModel = new TracingModel() { Action = action, ActionTime = DateTimeOffset.Now };
 
-        if (_tracingEvents.Any())
+        // The timeout timer adds and reads events on a pool thread, so the list is locked.
+        lock (_tracingEvents)
         {
-            // Each event's ExecutionTime is the gap in ms to the next event, rounded to 0.1. For
-            // example, events at 100 ms and 350.27 ms give the first one 250.3.
-            _tracingEvents.Last().ExecutionTime = Math.Round((tracingModel.ActionTime - _tracingEvents.Last().ActionTime).TotalMilliseconds, 1);
+            if (_tracingEvents.Any())
+            {
+                // Each event's ExecutionTime is the gap in ms to the next event, rounded to 0.1. For
+                // example, events at 100 ms and 350.27 ms give the first one 250.3.
+                _tracingEvents.Last().ExecutionTime = Math.Round((tracingModel.ActionTime - _tracingEvents.Last().ActionTime).TotalMilliseconds, 1);
+            }
+            _tracingEvents.Add(tracingModel);
         }
-        _tracingEvents.Add(tracingModel);
     }
 
     private async Task AddWidgetsCountToUsageLogs(Context context, AppWidgetManager appWidgetManager)
@@ -210,7 +214,10 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
             // run goes past cancellation.
             if (sw.Elapsed > TimeSpan.FromSeconds(9))
             {
-                this.Logger.LogWarning($"Update of widgets {string.Join(", ", appWidgetIds ?? Array.Empty<int>())} took {sw.Elapsed.TotalSeconds:N3} s", new Exception(JsonSerializer.Serialize(this._tracingEvents)), true);
+                lock (_tracingEvents)
+                {
+                    this.Logger.LogWarning($"Update of widgets {string.Join(", ", appWidgetIds ?? Array.Empty<int>())} took {sw.Elapsed.TotalSeconds:N3} s", new Exception(JsonSerializer.Serialize(this._tracingEvents)), true);
+                }
             }
         }
     }
@@ -218,7 +225,10 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
     private void TimeoutTimerElapsed(object sender, ElapsedEventArgs e)
     {
         this.AddTracingEvent("Timer elapsed.");
-        this.Logger.LogWarning("Timeout occurred", new Exception(JsonSerializer.Serialize(this._tracingEvents)), true);
+        lock (_tracingEvents)
+        {
+            this.Logger.LogWarning("Timeout occurred", new Exception(JsonSerializer.Serialize(this._tracingEvents)), true);
+        }
         // Cancels the shared token. Code that checks it then throws OperationCanceledException.
         _cts.Cancel(true);
     }
@@ -306,10 +316,10 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
         var systemActions = new[] { "android.appwidget.action.", "android.intent.action." };
         var customSystemActions = new[] { this.RetryAlarmKey, "MidnightAlarmKey", "Midnight1HourAlarmKey", "Midnight2HoursAlarmKey", "NextEventToggleAlarmKey" };
         // An action counts as system when it has an Android appwidget or intent prefix, or when it
-        // starts with "CalendarWidget" and contains one of the alarm keys. All other actions are
-        // logged as user actions.
-        var isSystemAction = systemActions.Any(si => action.StartsWith(si, StringComparison.OrdinalIgnoreCase))
-                             || customSystemActions.Any(si => action.StartsWith("CalendarWidget") && action.Contains(si, StringComparison.OrdinalIgnoreCase));
+        // starts with "CalendarWidget" and contains one of the alarm keys. All other actions, and
+        // a missing one, are logged as user actions.
+        var isSystemAction = systemActions.Any(si => action?.StartsWith(si, StringComparison.OrdinalIgnoreCase) == true)
+                             || customSystemActions.Any(si => action?.StartsWith("CalendarWidget") == true && action.Contains(si, StringComparison.OrdinalIgnoreCase));
 
         if (isSystemAction)
         {

@@ -92,7 +92,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
             var resourcesString = Resources?.GetString(Resource.String.settings);
             // The file goes to the cache directory, named with the localized "settings" label and
             // the current time.
-            var filename = $"{resourcesString} {DateTimeOffset.Now:yyyy-MM-dd_hh.mm.ss}.txt";
+            var filename = $"{resourcesString} {DateTimeOffset.Now:yyyy-MM-dd_HH.mm.ss}.txt";
             var filepath = Path.Combine(FileSystem.CacheDirectory, filename);
             var content = GetSettingsContent();
             await File.WriteAllTextAsync(filepath, content);
@@ -103,7 +103,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
         private async Task ExportSettingsContainer_Click()
         {
             await UsageLogger.AddActivityUserAction(nameof(ExportSettingsContainer_Click));
-            var filename = $"{DateTimeOffset.Now:yyyy-MM-dd_hh.mm.ss}.txt";
+            var filename = $"{DateTimeOffset.Now:yyyy-MM-dd_HH.mm.ss}.txt";
             var settingString = Resources?.GetString(Resource.String.settings) ?? "";
             // Candidate locations are tried in this order, and the first one that accepts the
             // write wins. A null base directory becomes an empty prefix.

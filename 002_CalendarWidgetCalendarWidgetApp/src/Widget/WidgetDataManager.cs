@@ -22,7 +22,7 @@ internal class WidgetDataManager
         {
             // The stored text is written in round-trip "O" format; an empty or unparseable value
             // returns the default.
-            return DateTimeOffset.TryParse(value, out var dateTimeOffset) ? dateTimeOffset : defaultValue;
+            return DateTimeOffset.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dateTimeOffset) ? dateTimeOffset : defaultValue;
         }
         catch (Exception e)
         {

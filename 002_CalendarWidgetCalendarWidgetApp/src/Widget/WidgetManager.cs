@@ -37,18 +37,15 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
         {
             var appWidgetManager = AppWidgetManager.GetInstance(context);
             if (appWidgetManager == null || !appWidgetManager.IsRequestPinAppWidgetSupported) return;
-            var currentAppWidgetHost = new AppWidgetHost(context, default);
             var intent = new Intent(context, typeof(WidgetManagerBroadcastReceiver));
             intent.SetAction(WidgetManagerBroadcastReceiver.Actions.WidgetAdded);
-            // The old widget's configuration is serialized here, before its id is deleted below,
-            // so the settings travel to the new widget.
+            // The old widget's configuration is serialized here, so the settings travel to the new
+            // widget; the old id is deleted by the receiver once the new widget is placed.
             intent.PutExtra(WidgetManagerBroadcastReceiver.Extras.Configuration, JsonConvert.SerializeObject(new WidgetConfiguration(currentAppWidgetId)));
-            var newAppWidget = currentAppWidgetHost.AllocateAppWidgetId() + 1;
-            intent.PutExtra(WidgetManagerBroadcastReceiver.Extras.Id, newAppWidget);
+            intent.PutExtra(WidgetManagerBroadcastReceiver.Extras.OldId, currentAppWidgetId);
+            // Mutable, so the launcher can add the new widget's id to the callback.
             var pendingIntent =
-                PendingIntent.GetBroadcast(context, intent.GetHashCode(), intent, PendingIntentFlags.Immutable);
-            // The old id is released only after its configuration has been captured above.
-            currentAppWidgetHost.DeleteAppWidgetId(currentAppWidgetId);
+                PendingIntent.GetBroadcast(context, intent.GetHashCode(), intent, PendingIntentFlags.Mutable);
             appWidgetManager.RequestPinAppWidget(context.GetComponentName(newType), null, pendingIntent);
         }
 
@@ -62,7 +59,9 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
 
             public static class Extras
             {
-                public const string Id = "Id";
+                /// <summary>The launcher puts the new widget's id under this key in the callback.</summary>
+                public const string Id = AppWidgetManager.ExtraAppwidgetId;
+                public const string OldId = "OldId";
                 public const string Configuration = "Configuration";
             }
 
@@ -89,6 +88,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
                                 // Merging an empty bundle leaves the options unchanged but
                                 // triggers the provider's options-changed redraw.
                                 AppWidgetManager.GetInstance(context)?.UpdateAppWidgetOptions(appWidgetId.Value, bundle);
+                                new AppWidgetHost(context, default).DeleteAppWidgetId(intent.Extras!.GetInt(Extras.OldId));
                             }
                             break;
                         }

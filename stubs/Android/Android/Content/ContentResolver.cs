@@ -25,7 +25,7 @@ namespace Android.Content
 
 namespace Android.Database
 {
-    public partial interface ICursor
+    public partial interface ICursor : System.IDisposable
     {
         int Count { get; }
         int GetInt(int columnIndex);
