@@ -1,4 +1,4 @@
-// Stand-in for the small Android.Runtime interop types of Mono.Android the 004 binding uses: JniHandleOwnership,
+// Stand-in for the small Android.Runtime interop types of Mono.Android the colour-picker binding uses: JniHandleOwnership,
 // IJavaObject, JValue, JNINativeWrapper, JavaArray<T>, CharSequence, XAPeerMembers, ResourceIdManager.
 using System;
 using System.Collections.Generic;

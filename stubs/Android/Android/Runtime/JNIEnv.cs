@@ -1,4 +1,4 @@
-// Stand-in for Android.Runtime.JNIEnv (Mono.Android): the JNI calls of the 004 binding, served by the stand-in
+// Stand-in for Android.Runtime.JNIEnv (Mono.Android): the JNI calls of the colour-picker binding, served by the stand-in
 // Java VM (Android.StandIn.Jvm), where a reference is a key into its table of Java-side objects.
 using System;
 using Android.StandIn;

@@ -1,4 +1,4 @@
-// Stand-in for Android.Text.ITextWatcher and IEditable (Mono.Android): implemented and passed by the 004 binding.
+// Stand-in for Android.Text.ITextWatcher and IEditable (Mono.Android): implemented and passed by the colour-picker binding.
 using Java.Lang;
 
 namespace Android.Text

@@ -1,4 +1,4 @@
-// Stand-in for the Java colour-picker library behind the 004 binding: com.syvizo.android.colorpicker.ColorPickerDialog
+// Stand-in for the Java colour-picker library behind the colour-picker binding: com.syvizo.android.colorpicker.ColorPickerDialog
 // and its Builder (the members the app calls), reached through the stand-in JNI runtime by the binding's member ids.
 // Shown, the dialog offers the colour as hex in a text field (id color_picker_hex, the library's id merged into the
 // app's ids) and the presets as a choice list; "Select" reports the typed or chosen colour to the listener, and any

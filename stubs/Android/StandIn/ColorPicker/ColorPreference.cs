@@ -1,4 +1,4 @@
-// Stand-in for the Java colour-picker library behind the 004 binding: com.syvizo.android.colorpicker.ColorPreference,
+// Stand-in for the Java colour-picker library behind the colour-picker binding: com.syvizo.android.colorpicker.ColorPreference,
 // a preference that keeps its presets, persists the selected colour under its key, and on a tap tells its
 // show-dialog listener or shows the colour picker on its activity.
 namespace Android.StandIn.ColorPicker

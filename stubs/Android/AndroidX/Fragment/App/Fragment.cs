@@ -76,7 +76,7 @@ namespace AndroidX.Fragment.App
             return dialog ?? new Dialog(RequireContext());
         }
 
-        /// <summary>Lets a binding supply the dialog of its Java peer (see the 004 colour picker).</summary>
+        /// <summary>Lets a binding supply the dialog of its Java peer (see the colour-picker binding).</summary>
         partial void CreatePeerDialog(ref Dialog? dialog);
     }
 
