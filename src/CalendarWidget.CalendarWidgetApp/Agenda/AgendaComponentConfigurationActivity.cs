@@ -51,9 +51,9 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
 
             // Without a widget id there are no settings to edit, so the activity closes right
             // away.
-            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, 0) ?? 0;
+            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
 
-            if (_appWidgetId == 0)
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
             {
                 Finish();
                 return;

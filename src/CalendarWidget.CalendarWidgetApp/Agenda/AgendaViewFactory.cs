@@ -30,7 +30,7 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
         public AgendaViewFactory(Context context, Intent intent)
         {
             _context = context;
-            _appWidgetId = intent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, 0);
+            _appWidgetId = intent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, AppWidgetManager.InvalidAppwidgetId);
             _filter = intent.GetExtra<CalendarEventFilter>(IntentExtraKeys.Filter);
             _logger = ApplicationConstants.ServiceProvider.GetRequiredService<ILogger<AgendaViewFactory>>();
         }

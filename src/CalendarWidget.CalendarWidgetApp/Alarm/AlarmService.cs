@@ -17,7 +17,7 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
         {
             // Without an AlarmManager nothing is scheduled. The user sees a toast and the call
             // returns.
-            if (context.GetSystemService("alarm") is not AlarmManager alarmManager)
+            if (context.GetSystemService(Context.AlarmService) is not AlarmManager alarmManager)
             {
                 var noAlarmManagerMessage = "AlarmManager is not resolved";
                 logger.LogError(noAlarmManagerMessage);
@@ -37,7 +37,7 @@ namespace CalendarWidget.CalendarWidgetApp.Alarm
 
         public static void SetRepeatingAlarm<T>(Context context, ILogger<T> logger, Type senderType, DateTimeOffset startAt, TimeSpan interval, string action, int appWidgetId)
         {
-            if (context.GetSystemService("alarm") is not AlarmManager alarmManager)
+            if (context.GetSystemService(Context.AlarmService) is not AlarmManager alarmManager)
             {
                 var noAlarmManagerMessage = "AlarmManager is not resolved";
                 logger.LogError(noAlarmManagerMessage);

@@ -104,10 +104,9 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
 
             InitializeComponents();
 
-            // Without a widget id, 0, there is no configuration to edit, so the screen closes at
-            // once.
-            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, 0) ?? 0;
-            if (_appWidgetId == 0)
+            // Without a widget id there is no configuration to edit, so the screen closes at once.
+            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
             {
                 Finish();
                 return;

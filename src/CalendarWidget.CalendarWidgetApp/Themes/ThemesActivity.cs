@@ -45,11 +45,11 @@ namespace CalendarWidget.CalendarWidgetApp.Themes
 
             InitializeComponents();
 
-            // A missing intent gives 0; a missing extra gives InvalidAppwidgetId, which is also 0,
-            // so both cases close the screen.
+            // A missing intent or a missing extra gives InvalidAppwidgetId, so both cases close the
+            // screen.
             _appWidgetId = Intent?.GetIntExtra(
-                Intents.IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? 0;
-            if (_appWidgetId == 0)
+                Intents.IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
             {
                 Finish();
                 return;

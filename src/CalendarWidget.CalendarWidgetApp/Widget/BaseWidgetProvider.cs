@@ -144,9 +144,9 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
             }
 
             // Ids are looked up in order: the single id extra, then the "appWidgetIds" array, then
-            // every widget of type T. Zero counts as no id.
-            var extraWidgetId = intent.GetIntExtra(IntentExtraKeys.AppWidgetId, 0);
-            if (extraWidgetId != 0)
+            // every widget of type T. The invalid id counts as no id.
+            var extraWidgetId = intent.GetIntExtra(IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId);
+            if (extraWidgetId != AppWidgetManager.InvalidAppwidgetId)
             {
                 appWidgetIds = new[] { extraWidgetId };
             }

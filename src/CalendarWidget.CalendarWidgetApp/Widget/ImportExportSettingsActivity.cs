@@ -31,10 +31,10 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.import_export_settings_activity);
             InitializeComponents();
-            // A missing extra gives 0, and the activity closes because there is no widget to work
-            // on.
-            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, 0) ?? 0;
-            if (_appWidgetId == default)
+            // A missing extra gives the invalid id, and the activity closes because there is no
+            // widget to work on.
+            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
             {
                 Finish();
                 return;

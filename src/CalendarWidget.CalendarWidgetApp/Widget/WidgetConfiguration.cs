@@ -48,7 +48,7 @@ public class WidgetStyleConfiguration : BaseConfiguration<WidgetStyleConfigurati
     public int DefaultTextColor
     {
         // Default text colour is opaque white.
-        get => WidgetDataManager.GetIntValue(_appWidgetId, this.GetKey(), new Color(255, 255, 255).ToArgb());
+        get => WidgetDataManager.GetIntValue(_appWidgetId, this.GetKey(), Color.White.ToArgb());
         set
         {
             this.LogIfPropertyChanged(this.DefaultTextColor, value);

@@ -67,11 +67,11 @@ internal class WidgetConfigurationActivity : BaseAppCompatActivity<WidgetConfigu
 
         InitializeComponents();
 
-        // A launch without a widget id yields 0, which is treated as invalid and closes the screen
-        // before any configuration is created.
-        _appWidgetId = Intent?.GetIntExtra("appWidgetId", 0) ?? 0;
+        // A launch without a widget id yields the invalid id, which closes the screen before any
+        // configuration is created.
+        _appWidgetId = Intent?.GetIntExtra("appWidgetId", AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
 
-        if (_appWidgetId == 0)
+        if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
         {
             Finish();
             return;

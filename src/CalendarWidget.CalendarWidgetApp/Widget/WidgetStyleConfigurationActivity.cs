@@ -104,11 +104,11 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
             // early-exit path, but they are left unconfigured there.
             InitializeComponents();
 
-            // A missing intent or a missing extra both end up as 0, the platform's invalid widget
-            // id. Such a launch has no widget to style, so the activity closes straight away
-            // without loading any configuration.
-            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, 0) ?? 0;
-            if (_appWidgetId == 0)
+            // A missing intent or a missing extra both end up as the platform's invalid widget id.
+            // Such a launch has no widget to style, so the activity closes straight away without
+            // loading any configuration.
+            _appWidgetId = Intent?.GetIntExtra(IntentExtraKeys.AppWidgetId, AppWidgetManager.InvalidAppwidgetId) ?? AppWidgetManager.InvalidAppwidgetId;
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
             {
                 Finish();
                 return;
