@@ -263,8 +263,8 @@ namespace CalendarWidget.CalendarWidgetApp
 
             // The wait ends only when OnActivityResult calls Set for the handshake code, so the
             // permission screen must always return a result for this task to finish.
-            // ConfigureAwait(true) resumes on the UI thread, which SetupComponents relies on when
-            // it touches views afterwards.
+            // ConfigureAwait(true) resumes on the UI thread, which AllowRequiredPermissionsContainer_Click
+            // relies on when it hides the row afterwards.
             await _requestPermissionsResetEvent.WaitAsync().ConfigureAwait(true);
 
             Logger.LogInfo("Configuration: Access rights request finished");

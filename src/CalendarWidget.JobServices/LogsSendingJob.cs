@@ -37,9 +37,9 @@ public class LogsSendingJob : BaseJobService<LogsSendingJob>
         // until JobFinished is called.
         _ = Task.Run(async () =>
         {
-            var device = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
-            await _sendingService.SendApplicationLogs(device!);
-            await _sendingService.SendUsageLogs(device!);
+            var deviceId = Settings.Secure.GetString(ContentResolver, Settings.Secure.AndroidId);
+            await _sendingService.SendApplicationLogs(deviceId!);
+            await _sendingService.SendUsageLogs(deviceId!);
             // False means no reschedule; if a send throws, this line is skipped and the job is
             // never marked finished.
             JobFinished(jobParams, false);

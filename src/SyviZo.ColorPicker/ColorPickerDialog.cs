@@ -90,7 +90,7 @@ namespace SyviZo.Android.ColorPicker {
 		/// <summary>
 		/// Filled lazily by GetOnColorChanged_IHandler and kept for the life of the process.
 		/// </summary>
-		static Delegate cb_OnColorChanged_I;
+		static Delegate cb_onColorChanged_I;
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='com.syvizo.android.colorpicker']/class[@name='ColorPickerDialog']/method[@name='&lt;init&gt;' and count(parameter)=0]"
 		[Register (".ctor", "()V", "")]
@@ -210,9 +210,9 @@ namespace SyviZo.Android.ColorPicker {
 
 		static Delegate GetOnColorChanged_IHandler ()
 		{
-			if (cb_OnColorChanged_I == null)
-				cb_OnColorChanged_I = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPI_V) n_OnColorChanged_I);
-			return cb_OnColorChanged_I;
+			if (cb_onColorChanged_I == null)
+				cb_onColorChanged_I = JNINativeWrapper.CreateDelegate ((_JniMarshal_PPI_V) n_OnColorChanged_I);
+			return cb_onColorChanged_I;
 		}
 
 		/// <summary>

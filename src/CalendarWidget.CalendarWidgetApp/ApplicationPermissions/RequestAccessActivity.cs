@@ -106,9 +106,9 @@ internal class RequestAccessActivity : BaseAppCompatActivity<RequestAccessActivi
         var appWidgetManager = AppWidgetManager.GetInstance(this);
 
         // Setting options, even empty, makes the system notify the widget provider so it redraws.
-        var _appWidgetOptions = new Bundle();
+        var appWidgetOptions = new Bundle();
 
-        appWidgetManager?.UpdateAppWidgetOptions(_appWidgetId.Value, _appWidgetOptions);
+        appWidgetManager?.UpdateAppWidgetOptions(_appWidgetId.Value, appWidgetOptions);
     }
 
     public static Intent CreateIntent(Context packageContext, CalendarWidget.CalendarWidgetApp.ApplicationPermissions.Permission permission, int? appWidgetId = null)

@@ -212,7 +212,7 @@ public class CalendarComponent<T> where T : BroadcastReceiver
     }
 
     /// <summary>
-    /// This builds a row that shows times of a sun raise and sun set based on the location of our device.
+    /// Adds the rows of the sun grid, which place the sun by its current position at the device's location.
     /// </summary>
     /// <param name="context"></param>
     /// <param name="widgetView"></param>
@@ -225,8 +225,8 @@ public class CalendarComponent<T> where T : BroadcastReceiver
 
         TracingEvent?.Invoke("Starting BuildSunGrid");
 
-        var sumGridBuilder = new SunGridBuilder(context, _broadcastReceiverType!, _appWidgetId);
-        var rows = sumGridBuilder.GetGridRows();
+        var sunGridBuilder = new SunGridBuilder(context, _broadcastReceiverType!, _appWidgetId);
+        var rows = sunGridBuilder.GetGridRows();
         foreach (var row in rows)
         {
             widgetView.AddView(Resource.Id.CalendarSunLinearLayout, row);
@@ -340,11 +340,11 @@ public class CalendarComponent<T> where T : BroadcastReceiver
 
         AlarmService.SetAlarm<T>(context, _logger, _broadcastReceiverType!, midnightDate, MidnightAlarmKey, _appWidgetId);
 
-        var midnightDate1 = new DateTimeOffset(date.Year, date.Month, date.Day, 1, 0, 1, date.Offset).AddDays(1);
-        AlarmService.SetAlarm<T>(context, _logger, _broadcastReceiverType!, midnightDate1, Midnight1HourAlarmKey, _appWidgetId);
+        var midnight1HourDate = new DateTimeOffset(date.Year, date.Month, date.Day, 1, 0, 1, date.Offset).AddDays(1);
+        AlarmService.SetAlarm<T>(context, _logger, _broadcastReceiverType!, midnight1HourDate, Midnight1HourAlarmKey, _appWidgetId);
 
-        var midnightDate2 = new DateTimeOffset(date.Year, date.Month, date.Day, 2, 0, 1, date.Offset).AddDays(1);
-        AlarmService.SetAlarm<T>(context, _logger, _broadcastReceiverType!, midnightDate2, Midnight2HoursAlarmKey, _appWidgetId);
+        var midnight2HoursDate = new DateTimeOffset(date.Year, date.Month, date.Day, 2, 0, 1, date.Offset).AddDays(1);
+        AlarmService.SetAlarm<T>(context, _logger, _broadcastReceiverType!, midnight2HoursDate, Midnight2HoursAlarmKey, _appWidgetId);
     }
 
     private void ScheduleUpdateAlarm(Context context, TimeSpan timeSpan)
@@ -361,8 +361,8 @@ public class CalendarComponent<T> where T : BroadcastReceiver
     {
         try
         {
-            var eventUri = CalendarContract.ContentUri;
-            var builder = eventUri!.BuildUpon();
+            var calendarUri = CalendarContract.ContentUri;
+            var builder = calendarUri!.BuildUpon();
             builder.AppendPath("time");
             _logger.LogInfo($"Navigate to calendar on {date:O}");
 

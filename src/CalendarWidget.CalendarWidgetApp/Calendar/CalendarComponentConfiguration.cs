@@ -175,6 +175,7 @@ public class CalendarComponentConfiguration : BaseConfiguration<CalendarComponen
 
     public bool CurrentDayBackgroundColorEnabled
     {
+        // The current-day highlight is the only colour flag that defaults to enabled.
         get => WidgetDataManager.GetBoolValue(_appWidgetId, GetKey(nameof(CurrentDayBackgroundColorEnabled)), true);
         set
         {
@@ -186,7 +187,6 @@ public class CalendarComponentConfiguration : BaseConfiguration<CalendarComponen
 
     public int CurrentDayBackgroundColor
     {
-        // The current-day highlight is the only colour flag that defaults to enabled.
         get => WidgetDataManager.GetIntValue(_appWidgetId, GetKey(nameof(CurrentDayBackgroundColor)),
             new Android.Graphics.Color(204, 255, 204, 68).ToArgb());
         set

@@ -37,7 +37,7 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
         private readonly int _asyncEventHandshake = "_asyncEventHandshake".GetHashCode(StringComparison.Ordinal) & 0xFFFF;
         private (DayOfWeek, string)[] _daysOfWeek;
         private SingleChoiceDialog<int> _firstDayOfWeekDialog;
-        private bool[] _selectedWeekendDaysIndexes;
+        private bool[] _selectedWeekendDays;
         private static CultureInfo CurrentUiCulture => Cultures.CurrentUiCulture;
 
         private LinearLayout FirstDayOfWeekContainer { get; set; }
@@ -203,13 +203,13 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
 
         private void SetFirstDayOfWeekDescription()
         {
-            var firstDayOfWeek = CurrentUiCulture.DateTimeFormat.GetDayName(_calendarComponentConfiguration!.GetFirstDayOfWeek());
+            var firstDayOfWeekName = CurrentUiCulture.DateTimeFormat.GetDayName(_calendarComponentConfiguration!.GetFirstDayOfWeek());
             // -1 means the system setting; GetFirstDayOfWeek resolves it to a real day so a name
             // can be shown.
             var text = _calendarComponentConfiguration.FirstDayOfWeek == -1
                 ? Resources!.GetString(Resource.String.option_system) + ": "
                 : "";
-            text += firstDayOfWeek;
+            text += firstDayOfWeekName;
             FirstDayOfWeekDescription.Text = text;
         }
 
@@ -229,11 +229,11 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
 
         private void SetYearMonthPatternDescription()
         {
-            var yearMonthPattern = DateTimeOffset.Now.ToString(_calendarComponentConfiguration!.GetYearMonthPattern(), CurrentUiCulture);
+            var yearMonth = DateTimeOffset.Now.ToString(_calendarComponentConfiguration!.GetYearMonthPattern(), CurrentUiCulture);
             var text = _calendarComponentConfiguration.YearMonthPattern == "System Pattern"
                 ? Resources!.GetString(Resource.String.option_system) + ": "
                 : "";
-            text += yearMonthPattern;
+            text += yearMonth;
             YearMonthPatternDescription.Text = text;
         }
 
@@ -249,9 +249,9 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
 
             // One flag per _daysOfWeek entry, rebuilt from the saved days each time the dialog
             // opens, so changes left after a cancel are dropped.
-            _selectedWeekendDaysIndexes = _daysOfWeek.Select(d => _calendarComponentConfiguration!.WeekendDays.Contains(d.Item1)).ToArray();
+            _selectedWeekendDays = _daysOfWeek.Select(d => _calendarComponentConfiguration!.WeekendDays.Contains(d.Item1)).ToArray();
             // The dialog gets a copy, so only WeekendDaysDialogHandler updates this array.
-            builder.SetMultiChoiceItems(_daysOfWeek.Select(d => d.Item2).ToArray(), _selectedWeekendDaysIndexes.ToArray(), WeekendDaysDialogHandler);
+            builder.SetMultiChoiceItems(_daysOfWeek.Select(d => d.Item2).ToArray(), _selectedWeekendDays.ToArray(), WeekendDaysDialogHandler);
 
             builder.SetNeutralButton(Resource.String.cancel, (o, args) => { });
             builder.SetPositiveButton(Resource.String.save, WeekendDaysDialogPositiveHandler);
@@ -262,7 +262,7 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
         private void WeekendDaysDialogHandler(object? sender, DialogMultiChoiceClickEventArgs e)
         {
             // e.Which is an index into _daysOfWeek.
-            _selectedWeekendDaysIndexes![e.Which] = e.IsChecked;
+            _selectedWeekendDays![e.Which] = e.IsChecked;
         }
 
         private void WeekendDaysDialogPositiveHandler(object? sender, DialogClickEventArgs e)
@@ -270,9 +270,9 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
             // Days are saved in Monday-to-Sunday order; choosing none gives an empty list, shown
             // as "no weekend".
             var weekendDays = new List<DayOfWeek>();
-            for (var i = 0; i < _selectedWeekendDaysIndexes!.Length; i++)
+            for (var i = 0; i < _selectedWeekendDays!.Length; i++)
             {
-                var selected = _selectedWeekendDaysIndexes[i];
+                var selected = _selectedWeekendDays[i];
                 if (!selected)
                     continue;
 
@@ -420,10 +420,10 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
         private void UpdateWidget()
         {
             // An empty options bundle; the update call serves only to make the widget refresh.
-            var intent = new Bundle();
+            var options = new Bundle();
             AppWidgetManager
                 .GetInstance(this)
-                ?.UpdateAppWidgetOptions(_appWidgetId, intent);
+                ?.UpdateAppWidgetOptions(_appWidgetId, options);
         }
     }
 }

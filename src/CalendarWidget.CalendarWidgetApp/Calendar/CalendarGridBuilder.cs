@@ -390,7 +390,7 @@ public partial class CalendarGridBuilder
                 PendingIntentFlags.Immutable)
             .Cancel();
 
-        var pendingIntentTemplate = Intents.Creation.CreatePendingIntent(
+        var pendingIntent = Intents.Creation.CreatePendingIntent(
             _context,
             _broadcastReceiver,
             _dayClickAction + position,
@@ -399,7 +399,7 @@ public partial class CalendarGridBuilder
             PendingIntentFlags.Immutable);
 
         remoteView
-            .SetOnClickPendingIntent(Resource.Id.day_cell_layout_top, pendingIntentTemplate);
+            .SetOnClickPendingIntent(Resource.Id.day_cell_layout_top, pendingIntent);
     }
 
     private void AddEventsIndicator(RemoteViews remoteView, DayItemModel dayItem)
@@ -438,8 +438,8 @@ public partial class CalendarGridBuilder
     private IReadOnlyCollection<RemoteViews> GetCalendarEventsBarViews(DayItemModel dayItem)
     {
         List<RemoteViews> result = new();
-        var evnts = GetDayEvents(dayItem);
-        foreach (var calendarEvent in evnts)
+        var dayEvents = GetDayEvents(dayItem);
+        foreach (var calendarEvent in dayEvents)
         {
             var v = new RemoteViews(_context.PackageName ?? "", Resource.Layout.CalendarEventIndicator);
             v.SetInt(Resource.Id.day_cell_event_indicator, "setBackgroundColor", calendarEvent.DisplayColor);

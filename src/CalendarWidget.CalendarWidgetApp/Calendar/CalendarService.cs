@@ -210,9 +210,9 @@ internal static class CalendarService
 
         cursor.MoveToFirst();
 
-        var selfAttendee = cursor.GetInt(0);
+        var selfAttendeeStatus = cursor.GetInt(0);
 
-        return !AttendeeNegativeStatuses.Contains(selfAttendee);
+        return !AttendeeNegativeStatuses.Contains(selfAttendeeStatus);
     }
 
     /// <summary>
@@ -225,8 +225,8 @@ internal static class CalendarService
         var date = DateTimeOffset.FromUnixTimeMilliseconds(millis);
         if (isAllDayEvent)
         {
-            var localOffset = date.ToLocalTime();
-            date -= localOffset.Offset;
+            var localDate = date.ToLocalTime();
+            date -= localDate.Offset;
         }
 
         return date;

@@ -29,9 +29,9 @@ namespace CalendarWidget.CalendarWidgetApp.Dialogs
             _dialogBuilder = new AlertDialog.Builder(_context);
             _dialogBuilder.SetTitle(_title);
             _dialogBuilder.SetCancelable(false);
-            _dialogBuilder.SetSingleChoiceItems(this.GetTitles(), this.SelectedIndex, EventsIndicatorDialogHandler);
+            _dialogBuilder.SetSingleChoiceItems(this.GetTitles(), this.SelectedIndex, ChoiceDialogHandler);
             _dialogBuilder.SetNeutralButton(Resource.String.cancel, (o, args) => { });
-            _dialogBuilder.SetPositiveButton(Resource.String.OK, EventsIndicatorDialogPositiveHandler);
+            _dialogBuilder.SetPositiveButton(Resource.String.OK, ChoiceDialogPositiveHandler);
             _dialogBuilder.Show();
         }
 
@@ -48,7 +48,7 @@ namespace CalendarWidget.CalendarWidgetApp.Dialogs
             return this._availableChoices[this.SelectedIndex].Item1;
         }
 
-        void EventsIndicatorDialogHandler(object sender, DialogClickEventArgs e)
+        void ChoiceDialogHandler(object sender, DialogClickEventArgs e)
         {
             SelectedIndex = e.Which;
         }
@@ -57,7 +57,7 @@ namespace CalendarWidget.CalendarWidgetApp.Dialogs
         public event PositiveEventHandler PositiveEvent;
         
         
-        void EventsIndicatorDialogPositiveHandler(object sender, DialogClickEventArgs e)
+        void ChoiceDialogPositiveHandler(object sender, DialogClickEventArgs e)
         {
             this.PositiveEvent?.Invoke(this, new SelectedItemEventArgs<T>(this.GetSelectedItem()));
         }

@@ -13,16 +13,14 @@ namespace CalendarWidget.CalendarWidgetApp.Intents
         /// </summary>
         public static PendingIntent CreatePendingIntent(
             this Context context,
-            System.Type broadcastReceiver,
+            System.Type broadcastReceiverType,
             string action,
             int appWidgetId,
             Bundle extras = null,
             PendingIntentFlags pendingIntentFlags = PendingIntentFlags.Immutable)
         {
-            var intent = CreateIntent(context, broadcastReceiver, action, appWidgetId, extras);
-            var pendingIntent = CreatePendingIntent(context, intent, appWidgetId, pendingIntentFlags);
-
-            return pendingIntent;
+            var intent = CreateIntent(context, broadcastReceiverType, action, appWidgetId, extras);
+            return CreatePendingIntent(context, intent, appWidgetId, pendingIntentFlags);
         }
 
         public static PendingIntent CreatePendingIntent(
@@ -33,23 +31,21 @@ namespace CalendarWidget.CalendarWidgetApp.Intents
         {
             // The widget id is the request code, so each widget gets its own PendingIntent instead
             // of replacing another widget's.
-            var pendingIntent = PendingIntent.GetBroadcast(
+            return PendingIntent.GetBroadcast(
                 context, appWidgetId,
                 intent,
                 pendingIntentFlags
             );
-
-            return pendingIntent;
         }
 
         public static Intent CreateIntent(
             this Context context,
-            System.Type broadcastReceiver,
+            System.Type broadcastReceiverType,
             string action,
             int? appWidgetId = null,
             Bundle extras = null)
         {
-            var intent = new Intent(context, broadcastReceiver);
+            var intent = new Intent(context, broadcastReceiverType);
             intent.SetAction(action);
             if (appWidgetId.HasValue)
             {

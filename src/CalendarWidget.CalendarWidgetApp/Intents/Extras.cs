@@ -17,14 +17,14 @@ namespace CalendarWidget.CalendarWidgetApp.Intents
 
         public static T GetExtra<T>(this Intent intent, string key)
         {
-            var str = intent?.GetStringExtra(key);
+            var json = intent?.GetStringExtra(key);
             // A missing, empty or blank extra gives default(T), which is null for reference types.
-            if (string.IsNullOrWhiteSpace(str))
+            if (string.IsNullOrWhiteSpace(json))
             {
                 return default(T);
             }
 
-            return JsonSerializer.Deserialize<T>(str);
+            return JsonSerializer.Deserialize<T>(json);
         }
 
         public static T GetParcelableExtra<T>(this Intent intent, string name) where T : Java.Lang.Object

@@ -262,7 +262,7 @@ namespace CalendarWidget.CalendarWidgetApp.Themes
 
             configuration.DefaultTextColor = DefaultTextColor;
             // The slider value sets transparency. For example, at 30 percent a white background
-            // becomes 70 percent opaque, if SetTransparency means percent see-through.
+            // becomes 70 percent opaque.
             configuration.BackgroundColor = configuration.BackgroundColor.ToColor()
                 .SetTransparency(transparencyPercentage).ToArgb();
         }

@@ -206,7 +206,7 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
         }
         finally
         {
-            this.Logger.LogDebug("Finished Received Action '" + intent.Action + "' for widgets : " + (appWidgetIds == null || !appWidgetIds.Any() ? "null or empty " : string.Join(", ", appWidgetIds.Select(a => a.ToString()))));
+            this.Logger.LogDebug("Finished Received Action '" + intent.Action + "' for widgets : " + (appWidgetIds == null || !appWidgetIds.Any() ? "null or empty " : string.Join(", ", appWidgetIds.Select(id => id.ToString()))));
             this.AddTracingEvent($"Action {intent.Action} finished");
             _timeoutTimer.Stop();
             sw.Stop();
@@ -318,8 +318,8 @@ public abstract class BaseWidgetProvider<T> : AppWidgetProvider
         // An action counts as system when it has an Android appwidget or intent prefix, or when it
         // starts with "CalendarWidget" and contains one of the alarm keys. All other actions, and
         // a missing one, are logged as user actions.
-        var isSystemAction = systemActions.Any(si => action?.StartsWith(si, StringComparison.OrdinalIgnoreCase) == true)
-                             || customSystemActions.Any(si => action?.StartsWith("CalendarWidget") == true && action.Contains(si, StringComparison.OrdinalIgnoreCase));
+        var isSystemAction = systemActions.Any(prefix => action?.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) == true)
+                             || customSystemActions.Any(alarmKey => action?.StartsWith("CalendarWidget") == true && action.Contains(alarmKey, StringComparison.OrdinalIgnoreCase));
 
         if (isSystemAction)
         {

@@ -84,7 +84,7 @@ internal class WidgetConfigurationActivity : BaseAppCompatActivity<WidgetConfigu
 
         // Permissions are requested one at a time before the screen is set up, so OnCreate does
         // not continue until each request activity returns.
-        await RequestMissedPermissions().ConfigureAwait(true);
+        await RequestMissingPermissions().ConfigureAwait(true);
 
         // When the flag is false the screen closes at once with an OK result, and the flag is set
         // back to true so the next launch shows the settings.
@@ -263,13 +263,13 @@ internal class WidgetConfigurationActivity : BaseAppCompatActivity<WidgetConfigu
     {
         await UsageLogger.AddActivityUserAction(nameof(AllowRequiredPermissionsContainer_Click)).ConfigureAwait(true);
 
-        await RequestMissedPermissions().ConfigureAwait(true);
+        await RequestMissingPermissions().ConfigureAwait(true);
 
         UpdateWidget();
     }
 
     // Requests run one after another; each waits on the shared reset event before the next starts.
-    private async Task RequestMissedPermissions()
+    private async Task RequestMissingPermissions()
     {
         var missingPermissions = _appWidgetConfiguration!.GetMissingPermissions();
 

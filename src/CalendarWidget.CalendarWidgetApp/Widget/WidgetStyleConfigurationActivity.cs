@@ -127,7 +127,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
             // Each enum value is paired with its localised title. Every value must carry a
             // TitleAttribute, otherwise building this list fails while the activity is being
             // created.
-            var eventsIndicatorTypes = Enums.GetEnumValues<EventsIndicatorTypes>().Select((EventsIndicatorTypes i) => (i, Resources.GetString(i.GetAttribute<TitleAttribute>().TitleResourceId))).ToArray();
+            var eventsIndicatorTypes = Enums.GetEnumValues<EventsIndicatorTypes>().Select((EventsIndicatorTypes indicatorType) => (indicatorType, Resources.GetString(indicatorType.GetAttribute<TitleAttribute>().TitleResourceId))).ToArray();
             // The dialog is built once and reused on every tap. Its initial selection is the
             // stored indicator.
             _eventsIndicatorDialog = new SingleChoiceDialog<EventsIndicatorTypes>(
@@ -144,7 +144,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
 
             // The current-day indicator choices are built the same way as the events indicator
             // choices, so the same TitleAttribute requirement applies.
-            var currentDayIndicatorTypes = Enums.GetEnumValues<CurrentDayIndicatorTypes>().Select((CurrentDayIndicatorTypes i) => (i, Resources.GetString(i.GetAttribute<TitleAttribute>().TitleResourceId))).ToArray();
+            var currentDayIndicatorTypes = Enums.GetEnumValues<CurrentDayIndicatorTypes>().Select((CurrentDayIndicatorTypes indicatorType) => (indicatorType, Resources.GetString(indicatorType.GetAttribute<TitleAttribute>().TitleResourceId))).ToArray();
             _currentDayIndicatorDialog = new SingleChoiceDialog<CurrentDayIndicatorTypes>(
                 this,
                 Resources.GetString(Resource.String.widget_config_calendar_current_day_indicator_dialog_title),
