@@ -18,7 +18,7 @@ namespace CalendarWidget.ApplicationManager {
             using (var reader = new StreamReader(stream)) {
                 var json = reader.ReadToEnd();
                 return JsonSerializer.Deserialize<ApplicationSettingsModel>(json);
-            };
+            }
         }
     }
 }

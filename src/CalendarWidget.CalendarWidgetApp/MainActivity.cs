@@ -20,9 +20,7 @@ using CalendarWidget.JobServices;
 using Microsoft.Extensions.DependencyInjection;
 using Nito.AsyncEx;
 using Xamarin.Essentials;
-using Environment = Android.OS.Environment;
 using Exception = System.Exception;
-using Math = System.Math;
 
 namespace CalendarWidget.CalendarWidgetApp
 {
@@ -226,7 +224,7 @@ namespace CalendarWidget.CalendarWidgetApp
         {
             // Wrapping the original error in a new exception keeps the name of the handler that
             // caught it in the logged message.
-            var exception = new Exception($"{nameof(TaskSchedulerOnUnobservedTaskException)}", unobservedTaskExceptionEventArgs.Exception);
+            var exception = new Exception(nameof(TaskSchedulerOnUnobservedTaskException), unobservedTaskExceptionEventArgs.Exception);
 
             LogUnhandledException(exception);
         }
@@ -235,7 +233,7 @@ namespace CalendarWidget.CalendarWidgetApp
         {
             // ExceptionObject can be a non-Exception value; the cast then yields null and the
             // wrapper is logged without an inner exception.
-            var exception = new Exception($"{nameof(CurrentDomainOnUnhandledException)}", unhandledExceptionEventArgs.ExceptionObject as Exception);
+            var exception = new Exception(nameof(CurrentDomainOnUnhandledException), unhandledExceptionEventArgs.ExceptionObject as Exception);
 
             LogUnhandledException(exception);
         }

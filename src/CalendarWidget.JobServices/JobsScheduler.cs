@@ -32,7 +32,7 @@ public static class JobsScheduler
 
         // Returns null when no job or no scheduler service is available, otherwise the scheduler's
         // result code.
-        return jobInfo == null ? null : jobScheduler == null ? null : jobScheduler.Schedule(jobInfo);
+        return jobInfo == null ? null : jobScheduler?.Schedule(jobInfo);
     }
 
     /// <summary>

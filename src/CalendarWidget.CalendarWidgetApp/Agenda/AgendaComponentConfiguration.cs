@@ -38,8 +38,7 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
             var datePattern = DatePattern;
             // The marker is resolved against the current culture at every call, so a change of
             // system language shows up without saving the setting again.
-            var finalPattern = datePattern == "System Pattern" ? System.Globalization.DateTimeFormatInfo.CurrentInfo.MonthDayPattern : datePattern;
-            return finalPattern;
+            return datePattern == "System Pattern" ? System.Globalization.DateTimeFormatInfo.CurrentInfo.MonthDayPattern : datePattern;
         }
 
         public string TimePattern
@@ -55,8 +54,7 @@ namespace CalendarWidget.CalendarWidgetApp.Agenda
         public string GetTimePattern()
         {
             var timePattern = TimePattern;
-            var finalPattern = timePattern == "System Pattern" ? System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortTimePattern : timePattern;
-            return finalPattern;
+            return timePattern == "System Pattern" ? System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortTimePattern : timePattern;
         }
 
         public int DaysToShowInAgenda

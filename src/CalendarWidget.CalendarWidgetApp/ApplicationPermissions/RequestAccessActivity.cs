@@ -16,7 +16,7 @@ namespace CalendarWidget.CalendarWidgetApp.ApplicationPermissions;
 internal class RequestAccessActivity : BaseAppCompatActivity<RequestAccessActivity>
 {
     private int? _appWidgetId;
-    private CalendarWidget.CalendarWidgetApp.ApplicationPermissions.Permission[]? _permissions;
+    private Permission[]? _permissions;
 
     /// <summary>
     /// async void: requests run one after another after OnCreate returns, and each refusal opens
@@ -33,7 +33,7 @@ internal class RequestAccessActivity : BaseAppCompatActivity<RequestAccessActivi
         // With no permissions passed, the activity closes at once and still refreshes the widget.
         if (permissionIntegers?.Any() == true)
         {
-            _permissions = permissionIntegers.Select(p => (CalendarWidget.CalendarWidgetApp.ApplicationPermissions.Permission) p).ToArray();
+            _permissions = permissionIntegers.Select(p => (Permission) p).ToArray();
         }
         else
         {
@@ -111,12 +111,12 @@ internal class RequestAccessActivity : BaseAppCompatActivity<RequestAccessActivi
         appWidgetManager?.UpdateAppWidgetOptions(_appWidgetId.Value, appWidgetOptions);
     }
 
-    public static Intent CreateIntent(Context packageContext, CalendarWidget.CalendarWidgetApp.ApplicationPermissions.Permission permission, int? appWidgetId = null)
+    public static Intent CreateIntent(Context packageContext, Permission permission, int? appWidgetId = null)
     {
         return CreateIntent(packageContext, new[] {permission}, appWidgetId);
     }
 
-    public static Intent CreateIntent(Context packageContext, CalendarWidget.CalendarWidgetApp.ApplicationPermissions.Permission[] permissions, int? appWidgetId = null)
+    public static Intent CreateIntent(Context packageContext, Permission[] permissions, int? appWidgetId = null)
     {
         var intent = new Intent(packageContext, typeof(RequestAccessActivity));
         if (appWidgetId.HasValue)

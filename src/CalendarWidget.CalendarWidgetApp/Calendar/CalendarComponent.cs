@@ -135,7 +135,7 @@ public class CalendarComponent<T> where T : BroadcastReceiver
             WidgetDataManager.GetDateTimeOffsetValue(_appWidgetId, DataManagerKeys.CalendarDisplayMonth, DateTimeOffset.Now)
                 .ToString(_calendarComponentConfiguration.GetYearMonthPattern(), CurrentUiCulture));
 
-        Color headerTextColor = (_calendarComponentConfiguration.HeaderTextColorEnabled ? _calendarComponentConfiguration.HeaderTextColor : _widgetStyle.DefaultTextColor!).ToColor();
+        Color headerTextColor = (_calendarComponentConfiguration.HeaderTextColorEnabled ? _calendarComponentConfiguration.HeaderTextColor : _widgetStyle.DefaultTextColor).ToColor();
         widgetView.SetTextColor(Resource.Id.TitleTextView, headerTextColor);
 
         widgetView.SetTextColor(Resource.Id.NextMonthImageView, headerTextColor);

@@ -60,11 +60,9 @@ public partial class CalendarGridBuilder
 
         _viewDate = viewDate;
 
-        this
-            ._appWidgetId = appWidgetId;
+        _appWidgetId = appWidgetId;
 
-        this
-            ._dayClickAction = dayClickAction;
+        _dayClickAction = dayClickAction;
 
         _widgetConfiguration = new WidgetConfiguration(_appWidgetId);
         _calendarComponentConfiguration = _widgetConfiguration.CalendarComponent;
@@ -110,8 +108,7 @@ public partial class CalendarGridBuilder
 
     private DayItemModel CreateDateItem(DateTime date, bool isHeader, bool isWeekNumber = false)
     {
-        var dayItem = new DayItemModel(_viewDate, date, isHeader, isWeekNumber, _firstDayOfWeek);
-        return dayItem;
+        return new DayItemModel(_viewDate, date, isHeader, isWeekNumber, _firstDayOfWeek);
     }
 
     public int Count => _daysList.Count;
@@ -188,13 +185,12 @@ public partial class CalendarGridBuilder
         var width = CellBitmapSize * GetColumnsCount();
         var height = CellBitmapSize * RowsCount;
 
-        var bitmap = CreateRectangleBitmap(
+        return CreateRectangleBitmap(
             null,
             _calendarComponentConfiguration.GridLinesColor.ToColor(),
             width,
             height,
             GridLinesWidth * 2);
-        return bitmap;
     }
 
     private void SetItemTextColor(RemoteViews remoteView, DayItemModel dayItem)
@@ -361,7 +357,7 @@ public partial class CalendarGridBuilder
         // If a colour is null, that part is not drawn. A null background leaves the bitmap
         // transparent inside the stroke.
         if (backgroundColor != null)
-            gd.SetColor((int)backgroundColor.Value);
+            gd.SetColor(backgroundColor.Value);
 
         if (strokeColor != null)
             gd.SetStroke(strokeWidth, strokeColor.Value);
@@ -496,11 +492,9 @@ public partial class CalendarGridBuilder
 
     private IReadOnlyCollection<CalendarEventModel> GetDayEvents(DayItemModel dayItem)
     {
-        var evnts = _calendarEvents
+        return _calendarEvents
             .Where(e =>
                 e.EventStartDate < dayItem.Date.AddDays(1) && e.EventEndDate > dayItem.Date)
             .ToList();
-
-        return evnts;
     }
 }

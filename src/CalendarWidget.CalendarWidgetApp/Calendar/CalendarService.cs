@@ -167,8 +167,7 @@ internal static class CalendarService
 
                 // One attendee query per instance; recurring instances of one event repeat the
                 // same lookup.
-                var eventAttendeeSelf = IsEventAccepted(context, calendarItem.EventId);
-                if (eventAttendeeSelf)
+                if (IsEventAccepted(context, calendarItem.EventId))
                 {
                     list.Add(calendarItem);
                 }
@@ -301,9 +300,8 @@ internal static class CalendarService
     private static string GetDateWhereClause(string dateField, string dateComparator, DateTimeOffset date)
     {
         var dateLong = date.ToUnixTimeMilliseconds();
-        var localOffset = (date + date.Offset).ToUnixTimeMilliseconds();
-        var dateWhereClause = $"(({dateField} {dateComparator} {dateLong} AND {CalendarContract.Instances.InterfaceConsts.AllDay}=0) OR ({dateField} {dateComparator} {localOffset} AND {CalendarContract.Instances.InterfaceConsts.AllDay}=1))";
-        return dateWhereClause;
+        var localDateLong = (date + date.Offset).ToUnixTimeMilliseconds();
+        return $"(({dateField} {dateComparator} {dateLong} AND {CalendarContract.Instances.InterfaceConsts.AllDay}=0) OR ({dateField} {dateComparator} {localDateLong} AND {CalendarContract.Instances.InterfaceConsts.AllDay}=1))";
     }
 
     /// <summary>

@@ -81,11 +81,9 @@ namespace CalendarWidget.CalendarWidgetApp.Calendar
                     .ToArray();
             }
 
-            var selected = _calendars
+            return _calendars
                 .Select(c => _savedSelectedCalendars.Contains(c.Id))
                 .ToArray();
-
-            return selected;
         }
 
         private void CalendarSelectionChangesHandler(object sender, DialogMultiChoiceClickEventArgs e)

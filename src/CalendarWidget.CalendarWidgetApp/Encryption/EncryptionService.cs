@@ -58,8 +58,7 @@ namespace CalendarWidget.CalendarWidgetApp.Encryption
                 streamWriter.Write(plainText);
             }
             
-            var encrypted = memoryStream.ToArray();
-            return encrypted;
+            return memoryStream.ToArray();
         }
 
         public static string Decrypt(string stringToDecrypt, string encryptionKey)

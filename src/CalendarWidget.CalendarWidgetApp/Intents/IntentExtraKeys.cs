@@ -7,7 +7,7 @@ namespace CalendarWidget.CalendarWidgetApp.Intents
         /// Not prefixed: this is the plain key the widget code already passes, and ThemesActivity
         /// reads it.
         /// </summary>
-        public static string AppWidgetId => $"appWidgetId";
+        public static string AppWidgetId => "appWidgetId";
         public static string AppWidgetClassName => GetKey(nameof(AppWidgetClassName));
         public static string AppWidgetAssembly => GetKey(nameof(AppWidgetAssembly));
         public static string EventId => GetKey(nameof(EventId));

@@ -111,8 +111,8 @@ internal static class LocationService
 
     private static void SetLastKnownLocation(Android.Locations.Location location)
     {
-        ApplicationDataManager.SetValue(GetKey("Latitude"), (double?)location.Latitude);
-        ApplicationDataManager.SetValue(GetKey("Longitude"), (double?)location.Longitude);
+        ApplicationDataManager.SetValue(GetKey("Latitude"), location.Latitude);
+        ApplicationDataManager.SetValue(GetKey("Longitude"), location.Longitude);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ static class PackageService
 		PackageInfo packageInfo;
 #pragma warning disable CA1416 // Validate platform compatibility
 		// Android 13 added the PackageInfoFlags overload; older versions only take int flags.
-		if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Tiramisu)
+		if (Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu)
 		{
 			packageInfo = context.PackageManager?.GetPackageInfo("com.belmevo.calendarwidgetapp", PackageManager.PackageInfoFlags.Of(0));
 		}

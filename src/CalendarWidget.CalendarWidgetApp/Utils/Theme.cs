@@ -20,7 +20,6 @@ public class Theme
         }
 
         theme.ResolveAttribute(resourceId, outValue, true);
-        int themeColor = outValue.Data;
-        return themeColor;
+        return outValue.Data;
     }
 }

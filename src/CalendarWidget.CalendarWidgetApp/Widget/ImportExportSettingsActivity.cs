@@ -67,8 +67,7 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
                 {
                     await using var stream = await fileResult.OpenReadAsync();
                     var streamReader = new StreamReader(stream);
-                    var content = await streamReader.ReadToEndAsync();
-                    var encryptedContent = content;
+                    var encryptedContent = await streamReader.ReadToEndAsync();
                     var decryptedString = EncryptionService.Decrypt(encryptedContent, EncryptionKey);
                     // Only properties present in the file overwrite the configuration bound to
                     // this widget id. The rest keep their current values.
@@ -121,10 +120,9 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
                 var filepath = Path.Combine(settingsDirectory, filename);
                 Logger.LogInfo("Saving setting to " + filepath);
                 var content = GetSettingsContent();
-                var isSaved = await SaveFile(filepath, content);
                 // Holds only the result of the latest attempt. The loop breaks on the first
                 // success, so afterwards this is true exactly when some directory worked.
-                isSuccessful = isSaved;
+                isSuccessful = await SaveFile(filepath, content);
                 if (isSuccessful)
                 {
                     Toast.MakeText(this, string.Format(Resources?.GetString(Resource.String.settings_saved_at_ARG) ?? "", filepath), ToastLength.Long)?.Show();
@@ -144,9 +142,8 @@ namespace CalendarWidget.CalendarWidgetApp.Widget
         /// </summary>
         private string GetSettingsContent()
         {
-            var serializeObject = JsonConvert.SerializeObject(_appWidgetConfiguration);
-            var encrypt = EncryptionService.Encrypt(serializeObject, EncryptionKey);
-            return encrypt;
+            var json = JsonConvert.SerializeObject(_appWidgetConfiguration);
+            return EncryptionService.Encrypt(json, EncryptionKey);
         }
 
         private async Task<bool> SaveFile(string filepath, string content)

@@ -51,8 +51,7 @@ internal class WidgetDataManager
             return null;
         }
 
-        var listResult = JsonSerializer.Deserialize<List<T>>(value);
-        return listResult;
+        return JsonSerializer.Deserialize<List<T>>(value);
     }
 
     public static void SetCollection<T>(int widgetId, string key, IEnumerable<T> collection)

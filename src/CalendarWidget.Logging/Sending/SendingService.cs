@@ -10,7 +10,6 @@ using CalendarWidget.Repository;
 using CalendarWidget.Repository.Entities;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Essentials;
-using Log = CalendarWidget.Repository.Entities.Log;
 
 namespace CalendarWidget.Logging.Sending
 {
